@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+public class HintPanel : UIbase
+{
+    private Text textHard;
+    private Text textContect;
+    private GameObject btnPrefab;
+    private List<GameObject> btns;
+    public void Awake()
+    {
+        textHard = transform.GetChild(0).GetComponent<Text>();
+        textContect = transform.GetChild(1).GetComponent<Text>();
+        btnPrefab = transform.GetChild(2).GetChild(0).gameObject;
+        btns = new List<GameObject>();
+    }
+
+    public void ShowHint(string title, string contect, string[] button, params EventTriggerListener.VoidDel[] callBack)
+    {
+        ClearButton();
+        for (int i = 0; i < button.Length; ++i)
+        {
+            GameObject btntrue = Object.Instantiate(btnPrefab) as GameObject;
+            GameObject btn = btntrue.gameObject;
+            btn.SetActive(true);
+            btn.transform.SetParent(btnPrefab.transform.parent, false);
+            btns.Add(btn);
+            btn.transform.GetChild(0).GetComponent<Text>().text = button[i];
+            EventTriggerListener.Get(btn).onClick = callBack[i];
+        }
+        textHard.text = title;
+        textContect.text = contect;
+        ShowView();
+    }
+
+    public void HideHint()
+    {
+        ClearButton();
+        HideView();
+    }
+
+    public void ClearButton()
+    {
+        for (int i = 0; i < btns.Count; ++i)
+        {
+            Destroy(btns[i]);
+        }
+        btns.Clear();
+    }
+}

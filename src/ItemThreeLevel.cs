@@ -1,0 +1,107 @@
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ItemThreeLevel : MonoBehaviour
+{
+    public int index;
+    public int MusicID;
+    public Text MusicNameTxt;
+    public GameObject MusicLevelObj;
+    public Button DownLoadBtn;
+    public Button InsertBtn;
+    /// <summary>
+    /// 音理图片，Music文件下载的URL
+    /// </summary>
+    string DownLoadMusicPngUrl;
+    string DownLoadMusicMp3Url;
+    string DownLoadMusicJsonUrl;
+
+    string lockpicUrl;
+    string lockjsonUrl;
+    string lockmusicUlrmp3;
+    string lockmusicUlrwav;
+
+    void Awake()
+    {
+        DownLoadBtn.onClick.AddListener(() =>
+        {
+            LoadingScript.inst.ShowGoj();
+            UIManage.Single.basePracticePanel.DownLoaditem = index;
+            StaticData.ThreelevelName = MusicNameTxt.text;
+            StaticData.MusicID = MusicID;
+            //下载歌曲
+            UIManage.Single.PracticePanel.practicePanel.LoadNowScore(DownLoadMusicPngUrl,2,true);
+            UIManage.Single.PracticePanel.practicePanel.LoadMusic(DownLoadMusicMp3Url,2,true);
+            UIManage.Single.PracticePanel.practicePanel.LoadConfig(DownLoadMusicJsonUrl,2,true);
+        });
+        InsertBtn.onClick.AddListener(() =>
+        {
+            StaticData.ThreelevelName = MusicNameTxt.text;
+            StaticData.threelevelIndex = index.ToString();
+            StaticData.MusicID = MusicID;
+            if((!GlobalTool.FileIsExist(lockmusicUlrwav, 1)
+                && !GlobalTool.FileIsExist(lockmusicUlrmp3, 1))
+                || !GlobalTool.FileIsExist(lockpicUrl, 1)
+                || !GlobalTool.FileIsExist(lockjsonUrl, 1))
+            {
+                UIManage.Single.popupCommonality.ShowView("本地文件丢失！\n请点击下载来获取完整的文件!", null);
+                return;
+            }
+            MidiInputNum.type = EMidiType.E14;
+            MusicVO vo = new MusicVO();
+            vo.id = index.ToString();
+            vo.name = StaticData.ThreelevelName;
+            vo.progess = 0;
+            vo.isMusic = true;
+            vo.musicmuisc = true;
+            LoadingScript.inst.ShowGoj();
+            UIManage.Single.PracticePanel.practicePanel.Initialized(vo, 1, 1);
+            UIManage.Single.PracticePanel.practicePanel.LoadNowScore(lockpicUrl, 1,false);
+            UIManage.Single.PracticePanel.practicePanel.LoadConfig(lockjsonUrl, 1,false);
+            if (GlobalTool.FileIsExist(lockmusicUlrmp3, 1))
+            {
+                UIManage.Single.PracticePanel.practicePanel.LoadMusic(lockmusicUlrmp3, 1, false);
+            }
+            else
+            {
+                UIManage.Single.PracticePanel.practicePanel.LoadMusic(lockmusicUlrwav, 1, false);
+            }
+            UIManage.Single.basePracticePanel.gameObject.SetActive(false);
+            UIManage.Single.PracticePanel.ShowPanel();
+        });
+    }
+
+    public void Reset(int musicid,string name, int le,int num, string pngurl,string mp3url,string jsonurl)
+    {
+        MusicID = musicid;
+        index = num;
+        MusicNameTxt.text = name;
+        MusicLevelObj.transform.GetChild(le).gameObject.SetActive(true);
+
+        DownLoadMusicPngUrl = pngurl;
+        DownLoadMusicMp3Url = mp3url;
+        DownLoadMusicJsonUrl = jsonurl;
+
+        lockpicUrl = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".png";
+        lockjsonUrl = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".json";
+        lockmusicUlrmp3 = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".mp3";
+        lockmusicUlrwav = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".wav";
+
+        if ((!GlobalTool.FileIsExist(lockmusicUlrwav, 1) 
+            && !GlobalTool.FileIsExist(lockmusicUlrmp3, 1))
+            || !GlobalTool.FileIsExist(lockpicUrl, 1)
+            || !GlobalTool.FileIsExist(lockjsonUrl, 1))
+        {
+            DownLoadBtn.enabled = true;
+            DownLoadBtn.GetComponent<Image>().color = new Color(1, 1, 1, 1);
+            InsertBtn.gameObject.SetActive(false);
+        }
+        else
+        {
+            DownLoadBtn.enabled = false;
+            DownLoadBtn.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f, 1);
+            InsertBtn.gameObject.SetActive(true);
+        }
+    }
+}

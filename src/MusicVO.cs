@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+public class MusicVO
+{
+    public string id;
+    public string name;
+    public bool isMusic;
+    [Obsolete("")]
+    public string Url;
+    [Obsolete("")]
+    public string bg;
+    [Obsolete("")]
+    public string difficulty;
+    [Obsolete("")]
+    public string muiscscore;
+    public int progess = -1;
+    public bool isReturn;
+    public bool musicmuisc;
+
+
+}
