@@ -316,7 +316,7 @@ public class Metronome : MonoBehaviour
         {
             if (GlobalTool.FileIsExist(path))
             {
-                UIManage.Single.WWWLoadFile(path, SetValue);
+                UIManage.Single.WWWLoadFile(path, SetValue, 1);
             }
             else
             {

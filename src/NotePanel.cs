@@ -303,7 +303,7 @@ public class NotePanel : MonoBehaviour, Player.ITrackListener
                 {
                     if (NoteList[index] != null && NoteList[index][0] != null)
                     {
-                        AddLastNote(NoteList[index][i].StartTime, i);
+                        AddLastNote(NoteList[index][i].StartTime, index);
                         NoteList[index][i].DestoryGameObj(0.5f);
                     }
                     NoteList[index].RemoveAt(i);

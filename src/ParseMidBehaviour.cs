@@ -95,6 +95,7 @@ public class ParseMidBehaviour : MonoBehaviour
             StaticData.noteNum += noteList.Count;
             tracks[i].noteOns = noteOns;
         }
+        StaticData.MusicJSONMidiCount = StaticData.noteNum;
         sequencer.fakeTracks = tracks;
         sequencePlayer = new SequencePlay(sequencer);
         midiPrase = true;

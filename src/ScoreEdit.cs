@@ -66,6 +66,7 @@ public class ScoreEdit : MonoBehaviour
         btnPlay.onClick.AddListener(delegate ()
         {
             ASource.Play();
+            audioState = true;
             Debug.Log("Play");
         });
         sdMusictime.onValueChanged.AddListener(delegate (float fl)
@@ -75,6 +76,7 @@ public class ScoreEdit : MonoBehaviour
         btnStop.onClick.AddListener(delegate ()
         {
             ASource.Stop();
+            audioState = false;
         });
         btnOK.onClick.AddListener(delegate ()
         {

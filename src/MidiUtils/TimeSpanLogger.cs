@@ -25,9 +25,7 @@ namespace MidiUtils
 		public static void EndAndLog(string whatsDone)
 		{
 			var span = System.DateTime.Now - befores.Pop();
-			// Only the Seconds and Milliseconds parts are printed, so a span of 62.5 seconds logs
-			// as 2 seconds and 500.
-			Debug.Log(whatsDone + " in " + span.Seconds + " seconds and " + span.Milliseconds + " miliseconds.");
+			Debug.Log(whatsDone + " in " + (int)span.TotalSeconds + " seconds and " + span.Milliseconds + " miliseconds.");
 		}
 	}
 }
