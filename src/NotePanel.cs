@@ -15,7 +15,7 @@ using LitJson;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class NotePanel : MonoBehaviour, Player.ITrackListener
+public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
 {
 
     /// <summary>

@@ -1,0 +1,6 @@
+/*
+ * The Bluetooth device popup (hidden in this version).
+ */
+public class PopupBluetoothSelect : UIbase
+{
+}
