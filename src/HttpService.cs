@@ -9,7 +9,8 @@ using System;
 public class HttpService : MonoBehaviour
 {
     private GameObject eventSystem;
-    private string url = "http://127.0.0.1/drum/";
+    public string url = "http://127.0.0.1/drum/";
+    public string pushUrl = "http://203.0.113.10:8080/ARVRManage/FileController/jpushSendUser";
 
     void Start()
     {
@@ -88,7 +89,7 @@ public class HttpService : MonoBehaviour
 
     private IEnumerator Push()
     {
-        string url = "http://203.0.113.10:8080/ARVRManage/FileController/jpushSendUser";
+        string url = pushUrl;
         string post = "{\"content\":\"视频下载成功\",\"aliases\":\"" + PlayerPrefs.GetString("pushId") + "\"}";
         WWWForm form = new WWWForm();
         form.AddField("data", post);

@@ -905,7 +905,9 @@ namespace UnityEngine
                     var value = f.GetValue(c);
                     if (Fillable(t) && value == null)
                     {
-                        f.SetValue(c, Blank(go, t, f.Name));
+                        // A control sits in a row inside a panel, as in the prefabs (PracticeMode hides a control's panel).
+                        var parent = typeof(UI.Selectable).IsAssignableFrom(t) ? NewChild(NewChild(go, f.Name + "Panel"), f.Name + "Row") : go;
+                        f.SetValue(c, Blank(parent, t, f.Name));
                     }
                     else if (t.IsArray && t.GetArrayRank() == 1 && Fillable(t.GetElementType()) && (value == null || ((Array)value).Length == 0))
                     {
