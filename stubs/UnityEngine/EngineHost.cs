@@ -204,10 +204,15 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                // The other names of a path are ancestors in that order, not only parents.
                 var t = go.transform.parent;
                 bool match = true;
                 for (int i = parts.Length - 2; i >= 0 && match; i--)
                 {
+                    while (t != null && t.name != parts[i] && !rooted)
+                    {
+                        t = t.parent;
+                    }
                     match = t != null && t.name == parts[i];
                     t = t?.parent;
                 }
