@@ -48,7 +48,8 @@ public class AndroidApp : MonoBehaviour
     }
 
     /// <summary>
-    /// The position, in MideiKey's field order, of the first field of the kit equal to note.
+    /// The first field of the kit equal to note, numbered as the chosen MIDI type numbers its pads:
+    /// E17 by MideiKey's field order, E10 by lane, E14 by its pad of that lane.
     /// </summary>
     int PadOfNote(int note)
     {
@@ -61,6 +62,14 @@ public class AndroidApp : MonoBehaviour
             k.tonggu3, k.tonggu4, k.gudi, k.zuodiaochamian, k.zuodiaochabian, k.youdiaochamian,
             k.youdiaochabian, k.ddchamian, k.ddchamao, k.ddchabian,
         };
-        return Array.IndexOf(notes, note);
+        int field = Array.IndexOf(notes, note);
+        if (field < 0 || MidiInputNum.type == EMidiType.E17)
+            return field;
+        int lane = LaneOfField[field];
+        return MidiInputNum.type == EMidiType.E10 ? lane : PadOfLane[lane];
     }
+
+    // The lane of each MideiKey field (snare, hi-hat, toms, kick, crashes, ride), and the E14 pad of each lane.
+    static readonly int[] LaneOfField = { 3, 3, 2, 1, 1, 4, 5, 6, 6, 7, 0, 0, 9, 9, 8, 8, 8 };
+    static readonly int[] PadOfLane = { 2, 1, 0, 4, 6, 7, 8, 9, 12, 11 };
 }

@@ -603,6 +603,8 @@ public class PracticeSong : MonoBehaviour
             AddCell2(mvo, array.Count, true);
         }
         minIndex = 0;
+        AndroidApp.single.SetKeyboardIsListenOther(true);
+        AndroidApp.single.OnEvent = OnClickKeyAndDrum;
         StartCoroutine(sortCell());
         StartCoroutine(SetNormalizedPosition());
     }
@@ -643,6 +645,8 @@ public class PracticeSong : MonoBehaviour
         TextAddCell2(mvo2, array.Count, true);
 
         minIndex = 0;
+        AndroidApp.single.SetKeyboardIsListenOther(true);
+        AndroidApp.single.OnEvent = OnClickKeyAndDrum;
         StartCoroutine(sortCell());
         StartCoroutine(SetNormalizedPosition());
     }
@@ -686,6 +690,8 @@ public class PracticeSong : MonoBehaviour
         MusicAddCell2(mvo2, array.Count, true);
 
         minIndex = 0;
+        AndroidApp.single.SetKeyboardIsListenOther(true);
+        AndroidApp.single.OnEvent = OnClickKeyAndDrum;
         StartCoroutine(sortCell());
         StartCoroutine(SetNormalizedPosition());
     }

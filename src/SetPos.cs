@@ -127,6 +127,7 @@ public class SetPos : MonoBehaviour
                     ClearAllListX();
                     SetAnchoredPos(rectTran, 0, listlineY[yIndex - 1].anchoredPosition.y);
                     listlineX = allLineX[yIndex - 1];
+                    allLineX.RemoveAt(yIndex - 1);
                     Destroy(listlineY[yIndex - 1].gameObject);
                     listlineY.RemoveAt(yIndex - 1);
                     yIndex--;
