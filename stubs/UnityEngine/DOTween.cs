@@ -1,6 +1,5 @@
-// Stand-in for DOTween (DG.Tweening), not the real library: only the tweens the game uses. Tweens
-// advance each frame (Host.BeforeUpdate) by Time.deltaTime, take their start value on their first
-// frame, fire OnComplete at the end, and are dropped on Host.Reset or when their target is destroyed.
+// Stand-in for DOTween, not the real library: tweens start from the value at their first frame, advance
+// by Time.deltaTime, and are dropped on Host.Reset or when their target is destroyed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

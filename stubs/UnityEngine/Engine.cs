@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (not the engine itself), for running the game's scripts on Mono:
-// objects, components, transforms, the lifecycle, coroutines, Instantiate's cloning and placeholders.
-// The frame loop and the host's controls are in EngineHost.cs.
+// Stand-in for the Unity engine, not the real one: objects, components, transforms, coroutines,
+// Instantiate's cloning and placeholders (the frame loop is in EngineHost.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -72,12 +71,8 @@ namespace UnityEngine
         {
         }
 
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, Tuple.Create(position, rotation)); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, Tuple.Create(position, rotation)); }
     }
 
     public sealed class GameObject : Object
@@ -89,10 +84,6 @@ namespace UnityEngine
         internal bool isAsset;
         internal bool isPlaceholder;
         internal bool destroying;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, false)
         {
@@ -202,19 +193,6 @@ namespace UnityEngine
             return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                var c = t.m_gameObject.GetComponents<T>();
-                if (c.Length > 0)
-                {
-                    return c[0];
-                }
-            }
-            return default(T);
-        }
-
         public static GameObject Find(string name)
         {
             return Host.Find(name);
@@ -228,10 +206,21 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject == null ? null : m_gameObject.transform; } }
 
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-        public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = m_gameObject.m_transform; t != null; t = t.m_parent)
+            {
+                var c = t.m_gameObject.GetComponents<T>();
+                if (c.Length > 0)
+                {
+                    return c[0];
+                }
+            }
+            return default(T);
+        }
     }
 
     public class Behaviour : Component
@@ -290,25 +279,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this)
-            {
-                routine.done = true;
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in Host.coroutines)
-            {
-                if (co.owner == this && co.root == routine)
-                {
-                    co.done = true;
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var co in Host.coroutines)
@@ -320,26 +290,15 @@ namespace UnityEngine
             }
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            Host.invokes.Add(new Host.Invocation { target = this, method = methodName, due = Host.time + time, rate = -1 });
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Host.invokes.Add(new Host.Invocation { target = this, method = methodName, due = Host.time + time, rate = repeatRate });
-        }
-
-        public void CancelInvoke()
-        {
-            Host.invokes.RemoveAll(i => i.target == this);
         }
 
         public void CancelInvoke(string methodName)
         {
             Host.invokes.RemoveAll(i => i.target == this && i.method == methodName);
         }
-
     }
 
     public class Transform : Component
@@ -357,11 +316,7 @@ namespace UnityEngine
         {
         }
 
-        public Transform parent
-        {
-            get { return m_parent; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent { get { return m_parent; } }
 
         public Transform root
         {
@@ -379,7 +334,7 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+        public Quaternion localRotation { set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
         public Vector3 position
@@ -394,7 +349,7 @@ namespace UnityEngine
             set { m_LocalRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public Vector3 lossyScale
         {
@@ -540,7 +495,7 @@ namespace UnityEngine
         {
         }
 
-        // The anchors are taken to meet at the parent's pivot, so anchoredPosition is localPosition's x and y.
+        // Anchors are taken to meet at the parent's pivot: anchoredPosition is localPosition's x, y.
         public Vector2 anchoredPosition
         {
             get { return localPosition; }
@@ -596,11 +551,7 @@ namespace UnityEngine
         [SerializeField]
         Vector2[] m_Points = new Vector2[0];
 
-        public Vector2[] points
-        {
-            get { return (Vector2[])m_Points.Clone(); }
-            set { m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
+        public Vector2[] points { set { m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); } }
 
         public bool OverlapPoint(Vector2 point)
         {
@@ -645,7 +596,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame;
@@ -656,7 +606,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
         }
     }
@@ -668,7 +617,7 @@ namespace UnityEngine
         }
     }
 
-    // Instantiate: clones a GameObject hierarchy with its components, copying serialized fields.
+    // Clones a GameObject hierarchy with its components, copying serialized fields.
     static class Cloner
     {
         internal static Object Instantiate(Object original, Transform parent, Tuple<Vector3, Quaternion> pose)
@@ -855,7 +804,7 @@ namespace UnityEngine
         }
     }
 
-    // Placeholders stand for the prefabs that are not written: they answer lookups as the prefab would.
+    // Placeholders stand for the missing prefabs: they answer lookups as the prefab would.
     static class Placeholders
     {
         const int ArrayLength = 14;
@@ -905,7 +854,7 @@ namespace UnityEngine
                     var value = f.GetValue(c);
                     if (Fillable(t) && value == null)
                     {
-                        // A control sits in a row inside a panel, as in the prefabs (PracticeMode hides a control's panel).
+                        // A control sits in a row inside a panel, as in the prefabs (PracticeMode hides the panel).
                         var parent = typeof(UI.Selectable).IsAssignableFrom(t) ? NewChild(NewChild(go, f.Name + "Panel"), f.Name + "Row") : go;
                         f.SetValue(c, Blank(parent, t, f.Name));
                     }

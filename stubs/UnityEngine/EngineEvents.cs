@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (not the engine itself), for running the game's scripts on Mono:
-// UnityEvents, the pointer events of the event system, attributes, and the small namespaces the scripts name.
+// Stand-in for the Unity engine, not the real one: UnityEvents, the event system's pointer events and attributes.
 using System;
 using System.Collections.Generic;
 
@@ -83,13 +82,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
         internal PointerEventData()
         {
         }
@@ -97,7 +89,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public InputButton button { get; set; }
     }
 
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
@@ -119,13 +110,11 @@ namespace UnityEngine.Serialization
     {
         public FormerlySerializedAsAttribute(string oldName)
         {
-            this.oldName = oldName;
         }
-
-        public string oldName { get; private set; }
     }
 }
 
+// Namespaces the scripts name in a using but use nothing of: one empty type each.
 namespace UnityEngine.SceneManagement
 {
     public struct Scene
@@ -144,10 +133,6 @@ namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode
     {
-        Off,
-        On,
-        TwoSided,
-        ShadowsOnly
     }
 }
 

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (not the engine itself), for running the game's scripts on Mono:
-// the frame loop, the lifecycle messages, and Host, the controls for the start program and the tests.
+// Stand-in for the Unity engine, not the real one: the frame loop, the lifecycle messages, and Host,
+// the controls for the start program and the tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,9 +15,9 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         public static string LastOpenedUrl { get; internal set; }
 
-        // Raised each frame after Time advances, before the scripts' Update (audio and tweens advance here).
+        // Raised each frame before Update: audio and tweens advance.
         internal static event Action BeforeUpdate;
-        // Raised by Reset (stand-ins drop their own state).
+        // Raised by Reset: stand-ins drop their state.
         internal static event Action Resetting;
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
@@ -481,7 +481,7 @@ namespace UnityEngine
 
         // ---- coroutines and invokes ----
 
-        // Any other yield value (null, 0, a WWW, which completes in its constructor) resumes the next frame.
+        // Other yield values (null, 0, a WWW) resume the next frame.
         static bool Ready(Coroutine co)
         {
             var w = co.wait;

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (not the engine itself), for running the game's scripts on Mono:
-// Debug, Time, Input, Application, Resources, PlayerPrefs, SystemInfo and Screen.
+// Stand-in for the Unity engine, not the real one: Debug, Time, Input, Application, Resources,
+// PlayerPrefs, SystemInfo and Screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +12,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -47,32 +46,22 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
+        A = 97, D = 100, F = 102, G, H, I, J, K, L, O = 111, P, S = 115, U = 117, Y = 121,
         UpArrow = 273,
         DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
         Break = 318
     }
 
     public class Input
     {
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         internal static readonly List<KeyCode> queued = new List<KeyCode>();
         internal static Vector3 mousePos;
         internal static bool mouseButton;
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static Vector3 mousePosition { get { return mousePos; } }
@@ -81,28 +70,21 @@ namespace UnityEngine
         // A pressed key goes down at the next frame and up at the frame after.
         internal static void NextFrame()
         {
-            var released = down.ToList();
-            down.Clear();
             up.Clear();
-            foreach (var k in released)
-            {
-                held.Remove(k);
-                up.Add(k);
-            }
+            up.UnionWith(down);
+            down.Clear();
             foreach (var k in queued.ToList())
             {
                 if (!up.Contains(k) && !down.Contains(k))
                 {
                     queued.Remove(k);
                     down.Add(k);
-                    held.Add(k);
                 }
             }
         }
 
         internal static void Clear()
         {
-            held.Clear();
             down.Clear();
             up.Clear();
             queued.Clear();
@@ -181,8 +163,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-        // Art and prefabs are not part of the project: each path gives a blank asset named after it;
-        // a GameObject is a placeholder prefab (see Placeholders in Engine.cs).
+        // Art and prefabs are missing: each path gives a blank asset; a GameObject is a placeholder prefab.
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;
@@ -228,7 +209,7 @@ namespace UnityEngine
         }
     }
 
-    // Kept in a file "PlayerPrefs.txt" under Application.persistentDataPath, written on every change.
+    // Kept in persistentDataPath/PlayerPrefs.txt, written on every change.
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -301,10 +282,8 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 

@@ -1,5 +1,4 @@
-// Stand-in for the Graph Maker plug-in (WMG_*), not the real library: the graph and its series only
-// keep the labels and points the game sets; nothing is drawn.
+// Stand-in for the Graph Maker plug-in (WMG_*), not the real library: keeps what the game sets, draws nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,7 +11,6 @@ public class WMG_Axis_Graph : MonoBehaviour
 {
     public WMG_Axis xAxis = new WMG_Axis();
 
-    // Redraws the graph from its series and axes; the stand-in draws nothing.
     public void Refresh()
     {
     }

@@ -1,5 +1,4 @@
-// Stand-in for the ImageAndVideoPicker plug-in, not the real library: the game names its namespace
-// but calls nothing in it (files are picked through GlobalTool.ShowFileForm).
+// Stand-in for the ImageAndVideoPicker plug-in, not the real one: the game names its namespace only.
 namespace ImageAndVideoPicker
 {
     public static class AndroidPicker

@@ -1,6 +1,5 @@
-// Stand-in for Unity's media types (textures, sprites, fonts, audio, WWW), not the real engine: no
-// pixels are decoded and no sound is played; sizes and lengths come from the files' headers, and
-// AudioSource keeps its playback clock from the frame loop.
+// Stand-in for Unity's media types and WWW, not the real engine: nothing is decoded or played; sizes
+// and lengths come from the files' headers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +22,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        // Resources.Load's blank texture, and WWW's texture for data that is no image, are 8x8 as Unity's.
+        // Blank textures are 8x8, as Unity's.
         internal Texture2D() : this(8, 8)
         {
         }
@@ -189,8 +188,7 @@ namespace UnityEngine
         }
     }
 
-    // Playback is a clock: while playing, time advances by deltaTime x pitch each frame (Host.BeforeUpdate);
-    // at the clip's end the source stops and time returns to 0.
+    // Playback is a clock advancing by deltaTime x pitch; at the clip's end the source stops at time 0.
     public sealed class AudioSource : Behaviour
     {
         private static readonly List<AudioSource> s_Playing = new List<AudioSource>();
@@ -354,8 +352,8 @@ namespace UnityEngine
         }
     }
 
-    // Completes in its constructor: file:// URLs are read from disk, http(s) URLs fetched (GET, or POST
-    // with a form); on failure error is set and bytes and text are empty.
+    // Completes in its constructor: file:// is read from disk, http(s) fetched (POST with a form);
+    // on failure error is set and bytes are empty.
     public class WWW : IDisposable
     {
         private static readonly byte[] s_Empty = new byte[0];
@@ -408,7 +406,7 @@ namespace UnityEngine
             }
         }
 
-        // A new texture on every call, sized from the image's header (8x8 when the data is no image).
+        // A new texture each call, sized from the image's header (8x8 for other data).
         public Texture2D texture
         {
             get { return Texture2D.FromImageHeader(bytes) ?? new Texture2D(); }
@@ -416,12 +414,7 @@ namespace UnityEngine
 
         public AudioClip audioClip
         {
-            get { return GetAudioClip(true); }
-        }
-
-        public AudioClip GetAudioClip(bool threeD)
-        {
-            return GetAudioClip(threeD, false);
+            get { return GetAudioClip(true, false); }
         }
 
         public AudioClip GetAudioClip(bool threeD, bool stream)
@@ -434,8 +427,7 @@ namespace UnityEngine
         {
         }
 
-        // "file://" then the path: an absolute Linux path may come with extra slashes ("file:///" + "/x"),
-        // a Windows drive path ("file:///C:/x") keeps no leading slash.
+        // Extra slashes are dropped ("file:///" + "/x"); a drive path ("file:///C:/x") keeps none.
         private static string FilePath(string url)
         {
             string p = url.Substring(5).TrimStart('/');

@@ -1,10 +1,8 @@
-// Stand-in for Unity's UI system (UnityEngine.UI, Canvas, CanvasGroup), not the real library: the
-// components keep their state and raise their events as Unity's do; nothing is drawn, and meshes
-// are built only so that mesh effects run on them.
+// Stand-in for Unity's UI (UnityEngine.UI, Canvas, CanvasGroup), not the real library: components keep
+// their state and raise their events; nothing is drawn, meshes are built only for the mesh effects.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 namespace UnityEngine
 {
@@ -13,7 +11,7 @@ namespace UnityEngine
         [SerializeField] private Camera m_WorldCamera;
         [SerializeField] private float m_ReferencePixelsPerUnit = 100;
 
-        public Camera worldCamera { get { return m_WorldCamera; } set { m_WorldCamera = value; } }
+        public Camera worldCamera { set { m_WorldCamera = value; } }
         public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
     }
 
@@ -21,11 +19,9 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
 
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
     }
 }
 
@@ -33,12 +29,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
-        protected virtual void OnEnable() { }
-        protected virtual void Start() { }
-        protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
-
         public virtual bool IsActive()
         {
             return isActiveAndEnabled;
@@ -60,8 +50,6 @@ namespace UnityEngine.UI
     {
         private readonly List<UIVertex> m_Vertices = new List<UIVertex>();
         private readonly List<int> m_Indices = new List<int>();
-
-        public int currentVertCount { get { return m_Vertices.Count; } }
 
         public void Clear()
         {
@@ -148,9 +136,8 @@ namespace UnityEngine.UI
             m_Dirty = true;
         }
 
-        protected override void OnEnable()
+        protected virtual void OnEnable()
         {
-            base.OnEnable();
             SetAllDirty();
         }
 
@@ -168,7 +155,7 @@ namespace UnityEngine.UI
             vh.AddTriangle(2, 3, 0);
         }
 
-        // Unity rebuilds dirty graphics before rendering; the mesh effects on the object then modify the mesh.
+        // Rebuilds a dirty mesh, then the object's mesh effects modify it, as Unity does before rendering.
         private void LateUpdate()
         {
             if (!m_Dirty)
@@ -258,17 +245,9 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        [SerializeField] private bool m_Interactable = true;
-
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
-        // Unity also refuses interaction while an enabled CanvasGroup on the object or a parent is not interactable.
+        // False while an enabled CanvasGroup on the object or a parent is not interactable.
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable)
-            {
-                return false;
-            }
             for (Transform t = transform; t != null; t = t.parent)
             {
                 foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
@@ -292,11 +271,11 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+            if (!IsActive() || !IsInteractable())
             {
                 return;
             }
@@ -327,7 +306,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+            if (!IsActive() || !IsInteractable())
             {
                 return;
             }
@@ -335,7 +314,7 @@ namespace UnityEngine.UI
         }
     }
 
-    // The value is not clamped: the missing prefabs' ranges are unknown (the game's HP bar runs 0..100).
+    // The value is not clamped: the missing prefabs' ranges are unknown.
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
@@ -343,7 +322,7 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
 
         public virtual float value
         {
@@ -360,8 +339,8 @@ namespace UnityEngine.UI
         }
     }
 
-    // The normalized position is kept as a value (no content is laid out); a vertical drag moves it by
-    // the pointer's delta over the view's height; onValueChanged is raised in LateUpdate after it changed.
+    // Keeps only the normalized position: a vertical drag moves it by delta / view height, and
+    // onValueChanged is raised in LateUpdate after a change.
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -370,7 +349,7 @@ namespace UnityEngine.UI
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         private Vector2 m_PrevPosition;
 
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } }
 
         public float verticalNormalizedPosition
         {
@@ -378,9 +357,8 @@ namespace UnityEngine.UI
             set { m_NormalizedPosition.y = value; }
         }
 
-        protected override void OnEnable()
+        protected virtual void OnEnable()
         {
-            base.OnEnable();
             m_PrevPosition = m_NormalizedPosition;
         }
 
@@ -397,7 +375,7 @@ namespace UnityEngine.UI
 
         public virtual void OnDrag(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive())
+            if (!IsActive())
             {
                 return;
             }
@@ -413,7 +391,6 @@ namespace UnityEngine.UI
 
     public class RectOffset
     {
-        public int left { get; set; }
         public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
@@ -424,14 +401,14 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
 
-        public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
+        public RectOffset padding { get { return m_Padding; } }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         [SerializeField] protected float m_Spacing;
 
-        public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+        public float spacing { set { m_Spacing = value; } }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
@@ -442,7 +419,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected Vector2 m_Spacing = Vector2.zero;
 
-        public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+        public Vector2 spacing { set { m_Spacing = value; } }
     }
 
     public abstract class BaseMeshEffect : UIBehaviour
