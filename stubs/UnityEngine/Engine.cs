@@ -71,8 +71,8 @@ namespace UnityEngine
         {
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, Tuple.Create(position, rotation)); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, Tuple.Create(position, rotation)); }
     }
 
     public sealed class GameObject : Object
@@ -620,19 +620,12 @@ namespace UnityEngine
     // Clones a GameObject hierarchy with its components, copying serialized fields.
     static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, Tuple<Vector3, Quaternion> pose)
+        internal static Object Instantiate(Object original, Tuple<Vector3, Quaternion> pose)
         {
-            if (original == null)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            var srcGo = original as GameObject ?? (original as Component)?.m_gameObject;
+            var srcGo = original == null ? null : original as GameObject ?? (original as Component).m_gameObject;
             if (srcGo == null)
             {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<Object, Object>());
-                copy.name = original.name + "(Clone)";
-                return copy;
+                throw new ArgumentException("The Object you want to instantiate is null.");
             }
             var map = new Dictionary<Object, Object>();
             var pairs = new List<KeyValuePair<Component, Component>>();
@@ -653,15 +646,7 @@ namespace UnityEngine
             }
             clone.name = srcGo.name + "(Clone)";
             var t = clone.m_transform;
-            t.m_parent = parent;
-            if (parent == null)
-            {
-                Host.roots.Add(clone);
-            }
-            else
-            {
-                parent.children.Add(t);
-            }
+            Host.roots.Add(clone);
             if (pose != null)
             {
                 t.position = pose.Item1;

@@ -26,7 +26,6 @@ namespace UnityEngine
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();
         internal static double time;
-        internal static double realtime;
         internal static float deltaTime = 1f / 60f;
         internal static int frameCount;
 
@@ -43,7 +42,6 @@ namespace UnityEngine
             frameCount++;
             deltaTime = FrameTime;
             time += FrameTime;
-            realtime += FrameTime;
             Input.NextFrame();
             for (int pass = 0; pass < 8; pass++)
             {
@@ -186,7 +184,7 @@ namespace UnityEngine
             PlayerPrefs.loadedFrom = null;
             Input.Clear();
             Application.ClearLogHandlers();
-            time = realtime = 0;
+            time = 0;
             frameCount = 0;
             FrameTime = deltaTime = 1f / 60f;
             QuitRequested = false;
@@ -484,13 +482,7 @@ namespace UnityEngine
         // Other yield values (null, 0, a WWW) resume the next frame.
         static bool Ready(Coroutine co)
         {
-            var w = co.wait;
-            if (w is WaitForSeconds)
-            {
-                return time + 1e-5 >= co.waitUntil;
-            }
-            var other = w as Coroutine;
-            return other == null || other.done;
+            return !(co.wait is WaitForSeconds) || time + 1e-5 >= co.waitUntil;
         }
 
         internal static void Step(Coroutine co)

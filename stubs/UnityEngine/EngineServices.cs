@@ -41,7 +41,7 @@ namespace UnityEngine
     {
         public static float time { get { return (float)Host.time; } }
         public static float deltaTime { get { return Host.deltaTime; } }
-        public static float realtimeSinceStartup { get { return (float)Host.realtime; } }
+        public static float realtimeSinceStartup { get { return (float)Host.time; } }
     }
 
     public enum KeyCode
@@ -166,41 +166,25 @@ namespace UnityEngine
         // Art and prefabs are missing: each path gives a blank asset; a GameObject is a placeholder prefab.
         public static T Load<T>(string path) where T : Object
         {
-            return Load(path, typeof(T)) as T;
-        }
-
-        static Object Load(string path, Type systemTypeInstance)
-        {
-            if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-            {
-                var prefab = (GameObject)Load(path, typeof(GameObject));
-                return prefab.GetComponent(systemTypeInstance);
-            }
-            var key = systemTypeInstance.FullName + ":" + path;
+            var key = typeof(T).FullName + ":" + path;
             Object asset;
             if (cache.TryGetValue(key, out asset) && asset)
             {
-                return asset;
+                return (T)asset;
             }
-            if (systemTypeInstance == typeof(GameObject))
+            if (typeof(T) == typeof(GameObject))
             {
                 var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1), true);
                 go.isPlaceholder = true;
                 asset = go;
             }
-            else if (systemTypeInstance.IsAbstract || systemTypeInstance.GetConstructor(
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
-                null, Type.EmptyTypes, null) == null)
-            {
-                return null;
-            }
             else
             {
-                asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
+                asset = (Object)Activator.CreateInstance(typeof(T), true);
                 asset.name = path;
             }
             cache[key] = asset;
-            return asset;
+            return (T)asset;
         }
 
         public static AsyncOperation UnloadUnusedAssets()
@@ -236,9 +220,7 @@ namespace UnityEngine
                                 continue;
                             }
                             var value = Unescape(parts[2]);
-                            values[Unescape(parts[1])] = parts[0] == "int" ? int.Parse(value)
-                                : parts[0] == "float" ? float.Parse(value, System.Globalization.CultureInfo.InvariantCulture)
-                                : (object)value;
+                            values[Unescape(parts[1])] = parts[0] == "int" ? int.Parse(value) : (object)value;
                         }
                     }
                 }
@@ -298,8 +280,7 @@ namespace UnityEngine
         public static void Save()
         {
             var lines = Values.Select(kv =>
-                (kv.Value is int ? "int" : kv.Value is float ? "float" : "string") + "\t" + Escape(kv.Key) + "\t"
-                + Escape(kv.Value is float ? ((float)kv.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString()));
+                (kv.Value is int ? "int" : "string") + "\t" + Escape(kv.Key) + "\t" + Escape(kv.Value.ToString()));
             File.WriteAllLines(FilePath, lines.ToArray(), new UTF8Encoding(false));
         }
     }

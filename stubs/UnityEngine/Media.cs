@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Text;
 
@@ -46,57 +45,10 @@ namespace UnityEngine
         {
         }
 
-        // A black RGB image of the texture's size.
+        // A screen capture needs a renderer, which the stand-in does not have.
         public byte[] EncodeToPNG()
         {
-            var raw = new MemoryStream();
-            raw.Write(new byte[] { 0x78, 0x01 }, 0, 2);
-            long b = 0;
-            using (var deflate = new DeflateStream(raw, CompressionMode.Compress, true))
-            {
-                var row = new byte[1 + width * 3];
-                for (int y = 0; y < height; y++)
-                {
-                    deflate.Write(row, 0, row.Length);
-                    b = (b + row.Length) % 65521;
-                }
-            }
-            // Adler-32 of all-zero data: its low half stays 1 and its high half counts the bytes.
-            raw.Write(BigEndian((int)((b << 16) | 1)), 0, 4);
-            var png = new MemoryStream();
-            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-            var header = new MemoryStream();
-            header.Write(BigEndian(width), 0, 4);
-            header.Write(BigEndian(height), 0, 4);
-            header.Write(new byte[] { 8, 2, 0, 0, 0 }, 0, 5);
-            WriteChunk(png, "IHDR", header.ToArray());
-            WriteChunk(png, "IDAT", raw.ToArray());
-            WriteChunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        private static byte[] BigEndian(int v)
-        {
-            return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
-        }
-
-        private static void WriteChunk(Stream s, string type, byte[] data)
-        {
-            byte[] typed = new byte[4 + data.Length];
-            Encoding.ASCII.GetBytes(type).CopyTo(typed, 0);
-            data.CopyTo(typed, 4);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte x in typed)
-            {
-                crc ^= x;
-                for (int k = 0; k < 8; k++)
-                {
-                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-                }
-            }
-            s.Write(BigEndian(data.Length), 0, 4);
-            s.Write(typed, 0, typed.Length);
-            s.Write(BigEndian((int)~crc), 0, 4);
+            throw new NotSupportedException("Nothing is rendered in the stand-in.");
         }
 
         // Width and height from a PNG's IHDR or a JPEG's start-of-frame; null for other data.

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI, Canvas, CanvasGroup), not the real library: components keep
-// their state and raise their events; nothing is drawn, meshes are built only for the mesh effects.
+// their state and raise their events; nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -107,8 +107,6 @@ namespace UnityEngine.UI
         protected static Texture2D s_WhiteTexture = new Texture2D(4, 4);
 
         [SerializeField] private Color m_Color = Color.white;
-        private bool m_Dirty = true;
-        private readonly VertexHelper m_Mesh = new VertexHelper();
 
         protected bool useLegacyMeshGeneration { get; set; }
 
@@ -131,14 +129,9 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
 
+        // Nothing is drawn, so there is no mesh to rebuild.
         public virtual void SetAllDirty()
         {
-            m_Dirty = true;
-        }
-
-        protected virtual void OnEnable()
-        {
-            SetAllDirty();
         }
 
         // A quad over the rect in the graphic's colour, as Unity's Graphic draws.
@@ -153,22 +146,6 @@ namespace UnityEngine.UI
             vh.AddVert(new Vector3(r.xMax, r.yMin), c, new Vector2(1, 0));
             vh.AddTriangle(0, 1, 2);
             vh.AddTriangle(2, 3, 0);
-        }
-
-        // Rebuilds a dirty mesh, then the object's mesh effects modify it, as Unity does before rendering.
-        private void LateUpdate()
-        {
-            if (!m_Dirty)
-            {
-                return;
-            }
-            m_Dirty = false;
-            m_Mesh.Clear();
-            OnPopulateMesh(m_Mesh);
-            foreach (BaseMeshEffect effect in GetComponents<BaseMeshEffect>())
-            {
-                effect.ModifyMesh(m_Mesh);
-            }
         }
     }
 
