@@ -81,15 +81,23 @@ public static class Program
         ui.canvas = canvas.transform;
         ui.hintPanel = Panel<HintPanel>("HintPanel", canvas.transform);
         ui.inputPanel = Panel<ButtonInputNumber>("ButtonInputNumber", canvas.transform);
-        ui.MusicGame = Panel<MusicGameManage>("BaseCanvasGame", null);
+        ui.MusicGame = Panel<MusicGameManage>("BaseCanvasGame", null,
+            game => game.notePanel.NoteStartPoint.localPosition = new Vector3(0, 60, 0));
         canvas.SetActive(true);
     }
 
-    // A stand-in for a prefab instance of the scene: its fields get blank children, Awake runs, then it hides.
-    static T Panel<T>(string name, Transform parent) where T : Component
+    // A stand-in for a prefab instance of the scene: its fields get blank children while it is inactive, the
+    // layout places what the prefab would (the spawn line above the hit line), Awake runs, then it hides.
+    static T Panel<T>(string name, Transform parent, Action<T> layout = null) where T : Component
     {
         GameObject go = Placeholder(name);
+        go.SetActive(false);
         T panel = go.AddComponent<T>();
+        if (layout != null)
+        {
+            layout(panel);
+        }
+        go.SetActive(true);
         go.SetActive(false);
         go.transform.SetParent(parent, false);
         return panel;

@@ -3,21 +3,13 @@ using Xunit;
 
 public class GameTests
 {
-    // The placeholders sit at zero; the prefab puts the spawn line above the hit line.
-    internal static NotePanel Lanes()
-    {
-        NotePanel lanes = UIManage.Single.MusicGame.notePanel;
-        lanes.NoteStartPoint.localPosition = new Vector3(0, 60, 0);
-        lanes.dic = 60;
-        return lanes;
-    }
-
-    // K hits the kick note that reaches the line at 1.5 s; the other 31 notes are missed.
+    // K at 1.3 s is early and scores nothing; K hits the kick note that reaches the line at 1.5 s; the other 31
+    // notes are missed.
     [Fact]
     public void GameModeCountsDownDropsNotesJudgesHitsAndShowsTheResult()
     {
         PracticeTests.Open("RockBeat");
-        NotePanel lanes = Lanes();
+        NotePanel lanes = UIManage.Single.MusicGame.notePanel;
         MusicGameManage game = UIManage.Single.MusicGame;
         Scene.Click("btnChangeMode");
         Assert.Equal("3", Scene.Text("CountBackwards(Clone)/textNum"));
@@ -26,6 +18,10 @@ public class GameTests
         float y = note.localPosition.y;
         Host.Frame();
         Assert.InRange(note.localPosition.y, 0, y - 0.1f);
+        PracticeTests.RunTo(1.3f);
+        Host.Press(KeyCode.K);
+        Host.Frame();
+        Assert.Equal(0, game.Result[1] + game.Result[2]);
         PracticeTests.RunTo(1.5f);
         Host.Press(KeyCode.K);
         Host.Frame();
@@ -68,7 +64,6 @@ public class GameTests
     public void PadsKeysAndMidiNotesOfTheKitReachTheJudging()
     {
         PracticeTests.Open("RockBeat");
-        Lanes();
         MidiInputNum.nowMidiConfig = MidiInputNum.GetKeyConfig(0, 0);
         MusicGameManage game = UIManage.Single.MusicGame;
         Scene.Click("btnChangeMode");
@@ -102,7 +97,7 @@ public class GameTests
         UIManage.Single.MusicGame.gameObject.SetActive(true);
         UIManage.Single.MusicGame.nowState = MusicState.play;
         MidiInputNum.type = EMidiType.E10;
-        return Lanes();
+        return UIManage.Single.MusicGame.notePanel;
     }
 
     // A note falls 20 units a second from 60 and reaches the line at 3 s.

@@ -28,7 +28,6 @@ public class PracticeTests
     public void PlayCountsDownFollowsTheSongAndShowsTheResult()
     {
         Open("RockBeat");
-        GameTests.Lanes();
         Scene.Click("practicePanel/btnPlay");
         Assert.Equal("3", Scene.Text("CountBackwards(Clone)/textNum"));
         Host.Run(2.9f);
