@@ -44,6 +44,10 @@ public class ScoreEdit : MonoBehaviour
     public SetPos Pos;
     //音频播放状态
     bool audioState;
+    /// <summary>
+    /// 导入的Midi
+    /// </summary>
+    MidiFakeSequencer.Sequencer midiSequencer;
     private void Awake()
     {
         ASource = GetComponent<AudioSource>();
@@ -119,7 +123,17 @@ public class ScoreEdit : MonoBehaviour
     /// <param name="o"></param>
     void LoadMidiFile(object o)
     {
-
+        using (WWW www = o as WWW)
+        {
+            string[] urls = www.url.Split('/');
+            midiSequencer = new MidiFakeSequencer.Sequencer(new MidiLoader.Loader(new MemoryStream(www.bytes), urls[urls.Length - 1].Split('.')[0]));
+            int count = 0;
+            foreach (MidiFakeSequencer.Sequencer.FakeTrack track in midiSequencer.fakeTracks)
+            {
+                count += track.noteOns.Length;
+            }
+            Debug.Log(count);
+        }
     }
     /// <summary>
     /// 读取文件

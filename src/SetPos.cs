@@ -114,6 +114,7 @@ public class SetPos : MonoBehaviour
                 AddLineY();
                 SetAnchoredPos(rectTran, rectTran.anchoredPosition.x, rectTran.anchoredPosition.y - 220f);
                 listlineX = new List<RectTransform>();
+                xIndex = 0;
                 nowLineX = null;
             }
         });

@@ -37,7 +37,7 @@ public class EditorTests
         return c.Controls.Cast<WF.Control>().SelectMany(x => new[] { x }.Concat(All(x)));
     }
 
-    // Issue 6.4: Play makes Update move the slider and time label, Stop leaves them.
+    // Issue 6.4: Play makes Update move the slider and time label, Stop leaves them. The MIDI import logs its 3 note-ons.
     [Fact]
     public void ImportsThroughTheDialogThenPlaysStopsAndSeeks()
     {
@@ -49,8 +49,10 @@ public class EditorTests
         Choose("btnPhotoImprot", Path.Combine(songs, "1.png"));
         Directory.CreateDirectory(Scene.Persistent);
         string midi = Path.Combine(Scene.Persistent, "a.midi");
-        File.WriteAllBytes(midi, new byte[] { 1 });
+        LibraryCodeTests.WriteMidi(midi, new[] { new[] { 0, 500000 } },
+            new[] { new[] { 1, 0, 36, 100 }, new[] { 1, 480, 38, 100 }, new[] { 2, 240, 42, 100 } });
         Choose("btnMidiImprot", midi);
+        Assert.Equal("3", Scene.Log.Last());
         Assert.Equal(6.5f, edit.GetComponent<AudioSource>().clip.length, 3);
         var image = Scene.Find("imgScore").GetComponent<RawImage>();
         Assert.Equal(1920, image.texture.width);
@@ -95,8 +97,14 @@ public class EditorTests
         Host.Drag(Scene.Find("setPanel"), 20, 0);
         Scene.Click("Pos/btnOK");
         Assert.Equal(-270, ((RectTransform)Scene.Find("Pos").transform).anchoredPosition.y);
+        Scene.Click("Pos/btnOK");
+        Scene.Click("btnAdd");
+        Scene.Click("btnAdd");
+        Scene.Click("btnMinus");
+        Scene.Click("btnAdd");
+        Scene.Click("Pos/btnOK");
         Scene.Click("btnSave");
-        Assert.Contains("{\"config\":[{\"posy\":\"-50\",\"posx\":\"10|20,20|55\"}]}", Scene.Log);
+        Assert.Contains("{\"config\":[{\"posy\":\"-50\",\"posx\":\"10|20,20|55\"},{\"posy\":\"-270\",\"posx\":\"10|20\"}]}", Scene.Log);
         Assert.Empty(Scene.Errors);
     }
 

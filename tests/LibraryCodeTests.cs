@@ -24,7 +24,7 @@ public class LibraryCodeTests
     }
 
     // A format-1 file at 480 ticks a quarter: tempos {tick, µs a quarter} on track 0, notes {track, tick, note, velocity}.
-    static void WriteMidi(string path, int[][] tempos, int[][] notes)
+    internal static void WriteMidi(string path, int[][] tempos, int[][] notes)
     {
         var events = new MidiEventCollection(1, 480);
         foreach (int[] t in tempos)

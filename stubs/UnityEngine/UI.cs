@@ -291,8 +291,9 @@ namespace UnityEngine.UI
         }
     }
 
-    // The value is not clamped: the missing prefabs' ranges are unknown.
-    public class Slider : Selectable
+    // The value is not clamped: the missing prefabs' ranges are unknown. A horizontal drag moves it by
+    // delta / rect width, kept within 0 and 1.
+    public class Slider : Selectable, IDragHandler
     {
         public class SliderEvent : UnityEvent<float> { }
 
@@ -312,6 +313,15 @@ namespace UnityEngine.UI
                 }
                 m_Value = value;
                 m_OnValueChanged.Invoke(m_Value);
+            }
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            Rect r = ((RectTransform)transform).rect;
+            if (r.width > 0)
+            {
+                value = Mathf.Clamp01(value + eventData.delta.x / r.width);
             }
         }
     }
