@@ -29,9 +29,9 @@ public class DrumButton : MonoBehaviour
         {
             showResult[j] = transform.GetChild(transform.childCount - 1).GetChild(j).gameObject;
         }
+        isShow = true;
         // -1 matches no marker, so all three are hidden and no hide timer starts.
         SetShowResult(-1);
-        isShow = true;
     }
 
 

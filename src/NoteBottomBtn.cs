@@ -80,6 +80,7 @@ public class NoteBottomBtn : MonoBehaviour
     {
         if (active)
         {
+            StopAllCoroutines();
             SetPre(active);
         }
         else

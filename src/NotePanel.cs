@@ -285,12 +285,12 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
             // started.
             if (UIManage.Single.MusicGame.nowState != MusicState.play && UIManage.Single.PracticePanel.practicePanel.isStart == false)
                 return;
-            // In A-B practice the judged replay note is removed. Otherwise the note at position i
-            // is logged in lastNote and removed. Destroying it after half a second keeps its hit
-            // image visible.
-            if (UIManage.Single.PracticePanel.practicePanel.A2B)//如果有AB点
+            // In A-B practice with a replay note waiting in the lane, the judged replay note is
+            // removed. Otherwise the note at position i is logged in lastNote and removed.
+            // Destroying it after half a second keeps its hit image visible.
+            if (UIManage.Single.PracticePanel.practicePanel.A2B && noteHave.ContainsKey(index) && NoteList[index].Count > noteHave[index])//如果有AB点
             {
-                if (noteHave.ContainsKey(index) && NoteList[index].Count > noteHave[index] && NoteList[index] != null && NoteList[index][noteHave[index]] != null)
+                if (NoteList[index] != null && NoteList[index][noteHave[index]] != null)
                 {
                     NoteList[index][noteHave[index]].DestoryGameObj(0.5f);
                     NoteList[index].RemoveAt(noteHave[index]);
@@ -349,10 +349,13 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
                     AddLastNote(NoteList[j][i].StartTime, j);
                     NoteList[j][i].DestoryGameObj(0);
                     NoteList[j].RemoveAt(i);
+                    i--;
+                    if (ClickButton != null)
+                    {
                         ClickButton(0);
                         Debug.Log("ClickButton打中0");
                         StartCoroutine(UIManage.Single.MusicGame.ShowClickEvalutedelta(j, 0));
-
+                    }
 
                 }
             }
@@ -468,8 +471,8 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
     }
 
     /// <summary>
-    /// Key numbers 0 to 13 are flashed and judged with the velocity in array[2]. -1, 14 and above,
-    /// and pedal events are ignored.
+    /// Key numbers from 0 up to the last pad are flashed and judged with the velocity in array[2].
+    /// -1, numbers past the last pad, and pedal events are ignored.
     /// </summary>
     public void ListMidiFunction(params int[] array)
     {
@@ -477,7 +480,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
         if (array[0] == 0)//0为按键1为踏板
         {
             
-            if (array[1] == -1 || array [1] >= 14)//为-1或者不小于14返回
+            if (array[1] == -1 || array [1] >= btnBottom.Length)//-1 or past the last pad is ignored
             {
                 Debug.Log("多余的按键剔除");
                 return;

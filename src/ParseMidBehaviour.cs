@@ -5,6 +5,7 @@
 /* The corresponding beat is on the music.                  */
 
 using System;
+using System.Globalization;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
@@ -90,7 +91,7 @@ public class ParseMidBehaviour : MonoBehaviour
             {
                 string[] str = (noteList[j] as string).Split(new char[] { '|' });
                 noteOns[j].note = ushort.Parse(str[0]);
-                noteOns[j].realtime = float.Parse(str[1]);
+                noteOns[j].realtime = float.Parse(str[1], CultureInfo.InvariantCulture);
             }
             StaticData.noteNum += noteList.Count;
             tracks[i].noteOns = noteOns;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
@@ -614,6 +615,7 @@ public class PracticeMode : MonoBehaviour {
         if(!arrVideoEffectName[arrVideoEffectName.Length-1].Equals("wav"))//判断是否是wavu文件不是则转换格式
         {
             using (WWW www = new WWW(path)) {
+                while (!www.isDone) { }
                 MemoryStream m = new MemoryStream(www.bytes);
                 NAudio.Wave.WaveStream waveStream = new NAudio.Wave.Mp3FileReader(m);
                 NAudio.Wave.WaveFileWriter.CreateWaveFile(Application.persistentDataPath +"/temp.wav", waveStream);
@@ -621,6 +623,7 @@ public class PracticeMode : MonoBehaviour {
             }
         }
         using (WWW wwwMusic = new WWW(path)) {
+            while (!wwwMusic.isDone) { }
             AudioClip musicClip = wwwMusic.audioClip;
             AudioClip tempClip = wwwMusic.GetAudioClip (true, true);
             aSource.clip = musicClip;
@@ -746,10 +749,10 @@ public class PracticeMode : MonoBehaviour {
             List<System.Object> config = data["config"] as List<System.Object>;
 
             nowScore = new MusicScore();
-            nowScore.pai = float.Parse(data["pai"] as string);
+            nowScore.pai = float.Parse(data["pai"] as string, CultureInfo.InvariantCulture);
             nowScore.note = int.Parse(data["note"] as string);
             nowScore.meter = int.Parse(data["meter"] as string);
-            nowScore.delaytime = float.Parse(data["delaytime"] as string);
+            nowScore.delaytime = float.Parse(data["delaytime"] as string, CultureInfo.InvariantCulture);
             nowScore.config = new List<NoteSet>();
 
             for (int i = 0; i < config.Count; i++) // 统一谱面步伐数据
@@ -757,14 +760,14 @@ public class PracticeMode : MonoBehaviour {
                 Dictionary<string,System.Object> noteConfig = config[i] as Dictionary<string,System.Object>;
                 NoteSet noteSet ;
                 noteSet = new NoteSet ();
-                noteSet.posy = float.Parse(noteConfig ["posy"] as string);
+                noteSet.posy = float.Parse(noteConfig ["posy"] as string, CultureInfo.InvariantCulture);
                 noteSet.posx = new List<float[]> ();
                 string[] strx = (noteConfig ["posx"] as string).Split (new char[]{ ',' });
                 for(int j = 0 ;j<strx.Length;j++){
                     float[] x = new float[2];
                     string[] xyi = strx[j].Split(new char[]{'|'});
-                    x[0] = float.Parse(xyi[0]);
-                    x[1] = float.Parse(xyi[1]);
+                    x[0] = float.Parse(xyi[0], CultureInfo.InvariantCulture);
+                    x[1] = float.Parse(xyi[1], CultureInfo.InvariantCulture);
                     noteSet.posx.Add(x);
                 }
                 nowScore.config.Add(noteSet);
@@ -788,10 +791,10 @@ public class PracticeMode : MonoBehaviour {
                     for (int j = 0; j < list_dic.Count; j++)
                     {
                         Dictionary<string, string> dic_drumSet = list_dic[j];
-                        float tempPai = float.Parse(dic_drumSet["pai"]);
+                        float tempPai = float.Parse(dic_drumSet["pai"], CultureInfo.InvariantCulture);
                         int tempNote = int.Parse(dic_drumSet["note"]);
                         int tempMeter = int.Parse(dic_drumSet["meter"]);
-                        float tempDelaytime = float.Parse(dic_drumSet["delaytime"].ToString());
+                        float tempDelaytime = float.Parse(dic_drumSet["delaytime"].ToString(), CultureInfo.InvariantCulture);
                         float tempEveryNoteTime = 60 / tempPai * tempNote;
                         //添加到集合，方便使用
                         nowScore.list_Pai.Add(tempPai);
@@ -819,6 +822,7 @@ public class PracticeMode : MonoBehaviour {
 
     public void LocalLoadNowScore(string url = "Local"){
         using (WWW www = new WWW ("file:///"+url)) {
+            while (!www.isDone) { }
             string[] arrVideoEffectName = www.url.Split('.');
 
             float width = UIManage.Single.GetComponent<RectTransform>().rect.width;
@@ -1015,6 +1019,7 @@ public class PracticeMode : MonoBehaviour {
                             return;
                         }
                         PracticeResultPut(1);
+                        return;
                     }
                     SetScrollViewVerticalValue(now.page);
                 }
@@ -1140,7 +1145,8 @@ public class PracticeMode : MonoBehaviour {
 
                         if (IsPool)
                             OnClickPlay ();
-                        PracticeResultPut (1);
+                        else
+                            PracticeResultPut (1);
                         return;
                     }
                     SetScrollViewVerticalValue (now.page);
@@ -1214,7 +1220,7 @@ public class PracticeMode : MonoBehaviour {
             score = 0;
 
 
-        if(score<0)score = 0;
+        if(score<0 || isUseA2B)score = 0;
 
 
         if(str == null){
@@ -1250,7 +1256,7 @@ public class PracticeMode : MonoBehaviour {
         score = (int)(100 * (((float)result[2] * 5 + (float)result[1] * 2) / ((float)noteAll * 5)));
         if (result[0] + result[1] + result[2] < StaticData.noteNum)
             score = 0;
-        if (score < 0)
+        if (score < 0 || isUseA2B)
             score = 0;
         StaticData.grade = score;
         if (str == null)

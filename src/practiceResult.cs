@@ -86,7 +86,7 @@ public class PracticeResult : MonoBehaviour
         stars.Clear();
         for (int i = 0; i < count; i++)
         {
-            AddStar(sc > badScore);
+            AddStar(sc > badScore * 100);
         }
         textname.text = music.name;//曲谱名
         textWrong.text = wrong.ToString();//错误数
@@ -103,7 +103,7 @@ public class PracticeResult : MonoBehaviour
         // 设置杯子
         float score = GetScore(result);
         int noteNum = StaticData.noteNum;
-        int combinenote = (int)(((result[2] * prefect + result[1] * great) * 100 / (noteNum * 5f)) * 100);
+        int combinenote = (int)((result[2] * prefect + result[1] * great) * 100 / (noteNum * 5f));
         if (result[0] + result[1] + result[2] < StaticData.noteNum)
         {
             //还有音符没有播放
@@ -292,7 +292,7 @@ public class PracticeResult : MonoBehaviour
             Destroy(number[i].gameObject);
         }
         number.Clear();
-        bool tempNumber = num > badScore;
+        bool tempNumber = num > badScore * 100;
         if (num == 0)
         {
             imageNumber prefab0 = GlobalTool.LoadResouce<imageNumber>();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,27 @@ public class GameTests
         Assert.Equal("31", Scene.Text("BaseCanvasGame/result/textWrong"));
         Assert.Equal("3", Scene.Text("BaseCanvasGame/result/textScore"));
         Assert.Empty(Scene.Errors);
+    }
+
+    // Under a culture with a decimal comma the song's times are read as written: K still hits the kick at 1.5 s.
+    [Fact]
+    public void SongTimesReadTheSameUnderACommaCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            PracticeTests.Open("RockBeat");
+            Scene.Click("btnChangeMode");
+            PracticeTests.RunTo(1.5f);
+            Host.Press(KeyCode.K);
+            Host.Frame();
+            Assert.Equal(1, UIManage.Single.MusicGame.Result[2]);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -150,6 +172,20 @@ public class GameTests
         Assert.Equal(1, game.Result[2]);
         lanes.OnButtonClick(3, false);
         Assert.Equal(2, game.Result[2]);
+    }
+
+    // In A-B practice, a hit on a lane with no replayed note waiting takes the lane's note, once.
+    [Fact]
+    public void ALoopHitWithNoReplayWaitingTakesTheLaneNote()
+    {
+        NotePanel lanes = Judge();
+        lanes.AddNote(3, 0);
+        lanes.ResetNote(10);
+        UIManage.Single.PracticePanel.practicePanel.A2B = true;
+        lanes.RefeshNote(3);
+        lanes.OnButtonClick(3, false);
+        lanes.OnButtonClick(3, false);
+        Assert.Equal(1, UIManage.Single.MusicGame.Result[2]);
     }
 
     [Theory]

@@ -23,7 +23,8 @@ public class PracticeTests
         }
     }
 
-    // Y (E14 pad 9) hits the kick at 1.5 s. Issue 6.2: the score divides by the song's 32 notes, not by zero.
+    // Y (E14 pad 9) hits the kick at 1.5 s. Issue 6.2: the score divides by the song's 32 notes, not by zero;
+    // a score of 3 of 100 earns no star.
     [Fact]
     public void PlayCountsDownFollowsTheSongAndShowsTheResult()
     {
@@ -40,7 +41,7 @@ public class PracticeTests
         Assert.Equal("3", Scene.Text("resultPanel/textScore"));
         Assert.Equal("31", Scene.Text("resultPanel/textWrong"));
         Assert.Equal("1", Scene.Text("resultPanel/textCombo"));
-        Assert.True(Scene.Find("resultPanel/Stars/Star(Clone)/Child0").activeSelf);
+        Assert.True(Scene.Find("resultPanel/Stars/Star(Clone)/Child1").activeSelf);
         Assert.NotNull(Host.Find("resultPanel/Cup0"));
         Assert.Empty(Scene.Errors);
     }
@@ -198,5 +199,13 @@ public class PracticeTests
         Assert.Equal(score, game.result.GetScore(result), 3);
         game.result.ShowResult(new MusicVO { name = "x" }, result, true);
         Assert.Equal(score > 0.6f, game.result.Stars.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
+        Transform digits = game.result.numberPanel;
+        string grade = "";
+        for (int i = 0; i < digits.childCount; i++)
+        {
+            grade += System.Array.FindIndex(digits.GetChild(i).GetComponent<imageNumber>().colorNumber, d => d.activeSelf);
+        }
+        Assert.Equal(((int)(score * 100)).ToString(), grade);
+        Assert.Equal(score > 0.6f, digits.GetChild(0).GetComponent<imageNumber>().colorParent.activeSelf);
     }
 }
