@@ -70,12 +70,15 @@ public class ScoreEdit : MonoBehaviour
         btnPlay.onClick.AddListener(delegate ()
         {
             ASource.Play();
-            audioState = true;
+            audioState = ASource.clip != null;
             Debug.Log("Play");
         });
         sdMusictime.onValueChanged.AddListener(delegate (float fl)
         {
-            ASource.time = ASource.clip.length * fl;
+            if (ASource.clip != null)
+            {
+                ASource.time = ASource.clip.length * fl;
+            }
         });
         btnStop.onClick.AddListener(delegate ()
         {
@@ -95,7 +98,7 @@ public class ScoreEdit : MonoBehaviour
     {
         using (WWW www = o as WWW)
         {
-            int tempy = (int)(1960f / www.texture.width * www.texture.height);
+            int tempy = (int)(1920f / www.texture.width * www.texture.height);
             imgScore.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 1920);
             imgScore.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, tempy);
             imgScore.texture = www.texture;
@@ -161,7 +164,7 @@ public class ScoreEdit : MonoBehaviour
             {
                 Debug.Log("error is :" + www.error);
             }
-            if (OnComplete != null)
+            else if (OnComplete != null)
             {
                 OnComplete(www);
             }

@@ -88,7 +88,7 @@ public class SetPos : MonoBehaviour
                     for (int i = 0; i < listlineX.Count; i++)
                     {
                         RectTransform r = listlineX[i];
-                        SetAnchoredPos(r, r.anchoredPosition.x, rectTran.anchoredPosition.y + p.delta.y);
+                        SetAnchoredPos(r, r.anchoredPosition.x, rectTran.anchoredPosition.y);
                     }
                 }
             }
@@ -183,14 +183,20 @@ public class SetPos : MonoBehaviour
     /// </summary>
     public void SetLineXMoveLeft()
     {
-        SetAnchoredPos(nowLineX, nowLineX.anchoredPosition.x - 1, nowLineX.anchoredPosition.y);
+        if (nowLineX)
+        {
+            SetAnchoredPos(nowLineX, nowLineX.anchoredPosition.x - 1, nowLineX.anchoredPosition.y);
+        }
     }
     /// <summary>
     /// 节点线向右移动1
     /// </summary>
     public void SetLineXMoveRight()
     {
-        SetAnchoredPos(nowLineX, nowLineX.anchoredPosition.x + 1, nowLineX.anchoredPosition.y);
+        if (nowLineX)
+        {
+            SetAnchoredPos(nowLineX, nowLineX.anchoredPosition.x + 1, nowLineX.anchoredPosition.y);
+        }
     }
 
     /// <summary>

@@ -38,12 +38,14 @@ public class EditorTests
     }
 
     // Issue 6.4: Play makes Update move the slider and time label, Stop leaves them. The MIDI import logs its 3 note-ons.
+    // Play before any audio is imported leaves Update quiet.
     [Fact]
     public void ImportsThroughTheDialogThenPlaysStopsAndSeeks()
     {
         Scene.Reset();
         ScoreEdit edit = Program.BuildEditor();
         Host.Frame();
+        Scene.Click("btnPlay");
         string songs = Path.Combine(Scene.Root, "stubs", "GameServer", "data", "songs");
         Choose("btnMusicImprot", Path.Combine(songs, "1.wav"));
         Choose("btnPhotoImprot", Path.Combine(songs, "1.png"));
@@ -56,7 +58,7 @@ public class EditorTests
         Assert.Equal(6.5f, edit.GetComponent<AudioSource>().clip.length, 3);
         var image = Scene.Find("imgScore").GetComponent<RawImage>();
         Assert.Equal(1920, image.texture.width);
-        Assert.Equal(new Vector2(1920, 1102), image.rectTransform.sizeDelta);
+        Assert.Equal(new Vector2(1920, 1080), image.rectTransform.sizeDelta);
         Assert.Contains(Scene.Log, l => l == "file://" + midi);
         var slider = Scene.Find("sdMusictime").GetComponent<Slider>();
         Scene.Click("btnPlay");
@@ -108,7 +110,8 @@ public class EditorTests
         Assert.Empty(Scene.Errors);
     }
 
-    // Break reopens the last row, so saving after it is done again gives that row once.
+    // Break reopens the last row, so saving after it is done again gives that row once; a second Break
+    // goes back to placing the row, whose lines then follow a vertical drag of the panel.
     [Fact]
     public void StepsBackIntoTheLastRow()
     {
@@ -121,10 +124,15 @@ public class EditorTests
         Scene.Click("Pos/btnOK");
         Scene.Click("btnBreak");
         Assert.Equal(0, ((RectTransform)Scene.Find("Pos").transform).anchoredPosition.y);
+        Scene.Click("btnBreak");
+        Host.Drag(Scene.Find("setPanel"), 0, -30);
+        Assert.Equal(new[] { -30f, -30f }, Host.ActiveObjects().Where(g => g.name == "lineX(Clone)")
+            .Select(g => ((RectTransform)g.transform).anchoredPosition.y));
+        Scene.Click("Pos/btnOK");
         Hold("btnleft", 0.25f);
         Scene.Click("Pos/btnOK");
         Scene.Click("btnSave");
-        Assert.Contains("{\"config\":[{\"posy\":\"0\",\"posx\":\"10|17\"}]}", Scene.Log);
+        Assert.Contains("{\"config\":[{\"posy\":\"-30\",\"posx\":\"10|17\"}]}", Scene.Log);
         Assert.Empty(Scene.Errors);
     }
 }
