@@ -106,7 +106,7 @@ public class ButtonInputNumber : MonoBehaviour
 
         this.gameObject.SetActive(true);
         oldNum = OldNum;
-        newNum = oldNum;
+        NewNum = oldNum;
         textOldNum.text = OldNum.ToString();
     }
 }

@@ -51,7 +51,7 @@ public class HttpService : MonoBehaviour
             //接收到的json数据
             Dictionary<string, object> obj = JsonMini.Json.Deserialize(www.text) as Dictionary<string, object>;
 
-            if ((string)obj["success"] == "0")
+            if (obj == null || (string)obj["success"] == "0")
             {
                 yield break;
             }
@@ -104,7 +104,7 @@ public class HttpService : MonoBehaviour
             else
             {
                 Dictionary<string, object> dic = JsonMini.Json.Deserialize(www.text) as Dictionary<string, object>;
-                if (dic["success"].ToString() == "0")
+                if (dic != null && dic.ContainsKey("success") && dic["success"].ToString() == "0")
                 {
                 }
             }

@@ -235,6 +235,7 @@ public class Metronome : MonoBehaviour
             if (PlayIndex < CellList.Count)
             { CellList[PlayIndex].ISShowPlaying(false); }
             StopAllCoroutines();
+            StartCoroutine(RefeshTime());
             LightLine.SetActive(false);
         }
 
@@ -383,7 +384,7 @@ public class Metronome : MonoBehaviour
     {
 
         float timeMoment = Time.realtimeSinceStartup;
-        if (isPlay)
+        if (isPlay && CellList.Count > 0)
         {
             if (timeMoment - datatime > blankingTime)
                 fun_();

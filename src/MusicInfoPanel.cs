@@ -116,7 +116,7 @@ public class MusicInfoPanel : MonoBehaviour
 
     private void AllSetDisActive()
     {
-        for (int i = 1; i < btns.Length; i++)
+        for (int i = 0; i < btns.Length; i++)
         {
             SetActive(btns[i].transform, false);
             SetPassActive(btns[i].transform, false);

@@ -38,10 +38,7 @@ public class PopupTitleCommonality : UIbase
         TextTitle.text = title;
         TextHelp.text = txt;
 
-        if (adda != null)
-        {
-            ActAddA = adda;
-        }
+        ActAddA = adda;
 
     }
 

@@ -166,7 +166,6 @@ public class PracticeSong : MonoBehaviour
     public void SelectMusic()
     {
         Debug.Log("selectMusic");
-        StaticData.PushBackStack(infoPanel.Break);
         ShowMusicInfoPanel();
     }
 
@@ -406,6 +405,7 @@ public class PracticeSong : MonoBehaviour
 
     public   void OnDargPanel(Vector2 v2)
     {
+        if (cellList.Count == 0) { return; }
         cellList[minIndex].isSelect = false;
 
         min = 1000;
@@ -561,9 +561,9 @@ public class PracticeSong : MonoBehaviour
 
     public void OnDisable()
     {
-        AndroidApp.single.SetKeyboardIsListenOther(false);
         if (AndroidApp.single)
         {
+            AndroidApp.single.SetKeyboardIsListenOther(false);
             AndroidApp.single.OnEvent = null;
         }
 
@@ -773,7 +773,7 @@ public class PracticeSong : MonoBehaviour
         infoPanel.gameObject.SetActive(true);
         resultPanel.gameObject.SetActive(false);
         practicePanel.gameObject.SetActive(false);
-        infoPanel.SetActive(musicList[nowIndex].progess);
+        infoPanel.SetActive(nowIndex < cellList.Count ? cellList[nowIndex].info.progess : -1);
     }
 
     public void RequestMusicList(MusicVO music)

@@ -69,11 +69,11 @@ public class SeriesParent : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
     private void UpdateLeftSeries()
     {
 
-        if (values.Length > maxValue)
+        if (values.Length >= maxValue)
         {
             series.pointValues.Clear();
             seriesResert.xAxis.axisLabels.Clear();
-            if (minValue > 1 && maxValue > 6)
+            if (minValue > 0 && maxValue > 5)
             {
                 minValue--;
                 maxValue--;
@@ -94,7 +94,7 @@ public class SeriesParent : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
         {
             series.pointValues.Clear();
             seriesResert.xAxis.axisLabels.Clear();
-            if (minValue < values.Length - 6 && maxValue < values.Length - 1)
+            if (minValue < values.Length - 5 && maxValue < values.Length)
             {
                 minValue++;
                 maxValue++;

@@ -38,7 +38,7 @@ public class UIPolygon : Image
         {
             //以下实现局部坐标点击，子节点如果没有设置碰撞区域，将会透传到父亲节点。
             bool findHit = polygon.OverlapPoint(screenPoint);
-            if (OnPress != null)
+            if (findHit && OnPress != null)
             {
                 OnPress();
             }

@@ -147,6 +147,39 @@ public class LibraryTests
         Assert.NotNull(Host.Find("Practice"));
     }
 
+    // The start button opens the info panel once on the back stack, with the selected cell's passed marks; the back entry has none.
+    [Fact]
+    public void StartButtonShowsTheSelectedCellsProgress()
+    {
+        PracticeSong list = SongList();
+        list.LoadConfig3(new ArrayList { H("id", "5", "name", "A", "result", "1", "isPublic", "1"), H("id", "6", "name", "B", "result", "0", "isPublic", "1") });
+        MusicListCell[] cells = Cells(list);
+        GameObject passed = list.transform.GetChild(1).Find("Copper").GetChild(1).GetChild(1).gameObject;
+        int depth = StaticData.BackStack.Count;
+        Host.Click(list.btnStart.gameObject);
+        Assert.Equal(depth + 1, StaticData.BackStack.Count);
+        Assert.True(passed.activeSelf);
+        Host.Click(cells[1].btnCell.gameObject);
+        Host.Click(list.btnStart.gameObject);
+        Assert.False(passed.activeSelf);
+        Host.Click(cells[2].btnCell.gameObject);
+        Host.Click(list.btnStart.gameObject);
+        Assert.Empty(Scene.Errors);
+    }
+
+    // An empty list is dragged and its start button pressed; it closes before AndroidApp is up.
+    [Fact]
+    public void EmptyListDragsOpensAndClosesBeforeAndroidAppIsUp()
+    {
+        PracticeSong list = SongList();
+        list.scrolView.gameObject.SetActive(true);
+        Host.Drag(list.scrolView.gameObject, 0, 100);
+        Host.Click(list.btnStart.gameObject);
+        AndroidApp.single = null;
+        list.gameObject.SetActive(false);
+        Assert.Empty(Scene.Errors);
+    }
+
     // The sample's MP3 cannot be decoded here (no ACM codec); its config and sheet load.
     [Fact]
     public void InfoPanelButtonOpensABundledSampleSong()

@@ -32,8 +32,9 @@ public class MetronomeTests
         Assert.Equal(1, Cells(m)[0].nowState);
         Scene.Click("btnSpeedMinus");
         Assert.Equal("101", Scene.Text("speedtext"));
-        // The knob's centre below the pointer: dragging right turns it clockwise and speeds up.
+        // The knob's centre below the pointer, its hit area about the pointer: dragging right turns it clockwise and speeds up.
         m.btnRotation.point.position = new Vector3(0, -100, 0);
+        m.btnRotation.GetComponent<PolygonCollider2D>().points = new[] { new Vector2(-100, -100), new Vector2(100, -100), new Vector2(0, 100) };
         Host.Drag(m.btnRotation.gameObject, 200, 0);
         int turned = int.Parse(Scene.Text("speedtext"));
         Assert.True(turned > 101, "knob gave " + turned);

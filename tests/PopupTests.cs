@@ -20,6 +20,12 @@ public class PopupTests
         Host.Run(0.5f);
         Assert.Equal("title", said);
         Assert.False(ui.popupTitleCommonality.gameObject.activeSelf);
+        said = null;
+        ui.popupTitleCommonality.ShowView("Title", "No callback");
+        Host.Run(0.5f);
+        Scene.Click("PopupTitleCommonality(Clone)/BtnBack");
+        Host.Run(0.5f);
+        Assert.Null(said);
 
         ui.popupCommonality.ShowView("Message", () => said = "message");
         Host.Run(0.5f);
@@ -27,7 +33,7 @@ public class PopupTests
         Host.Press(KeyCode.Escape);
         Host.Run(0.5f);
         Assert.False(ui.popupCommonality.gameObject.activeSelf);
-        Assert.Equal("title", said);
+        Assert.Null(said);
 
         ui.hintPanel.ShowHint("Head", "Body", new[] { "A", "B" }, o => said = "A", o => said = "B");
         Host.Frame();

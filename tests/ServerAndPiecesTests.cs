@@ -108,7 +108,7 @@ public class ServerAndPiecesTests
         group.StartCoroutine(group.ShowInfo(new Hashtable { { "monthInfo", new ArrayList { "3600|7200", "0|5399|10800" } } }));
         Host.Frame();
         Assert.Equal(new float[] { 1, 2 }, group.seriesWMG[0].pointValues.Select(p => p.y));
-        Assert.Equal(new float[] { 0, 1, 3 }, group.seriesWMG[1].pointValues.Select(p => p.y));
+        Assert.Equal(new[] { 0, 1.5, 3 }, group.seriesWMG[1].pointValues.Select(p => System.Math.Round(p.y, 2)));
         Assert.Equal(new[] { "第一周", "第二周" }, group.seriesWMG.Take(2).Select(s => s.seriesName));
         Assert.Equal(new[] { true, true, false, false, false, false, false }, group.series.Select(g => g.activeSelf));
         Assert.Empty(Scene.Errors);
@@ -143,6 +143,10 @@ public class ServerAndPiecesTests
         Assert.Equal("0,1,2,3,4 d0,d1,d2,d3,d4", Shown(chart));
         Host.Drag(chart.gameObject, -60, 0);
         Assert.Equal("1,2,3,4,5 d1,d2,d3,d4,d5", Shown(chart));
+        Host.Drag(chart.gameObject, -300, 0);
+        Assert.Equal("3,4,5,6,7 d3,d4,d5,d6,d7", Shown(chart));
+        Host.Drag(chart.gameObject, 60, 0);
+        Assert.Equal("2,3,4,5,6 d2,d3,d4,d5,d6", Shown(chart));
     }
 
     // A chart shorter than its window shows every record and does not scroll.
@@ -183,7 +187,7 @@ public class ServerAndPiecesTests
         Assert.True(polygon.IsRaycastLocationValid(new Vector2(20, 20), null));
         Assert.False(polygon.IsRaycastLocationValid(new Vector2(80, 80), null));
         Assert.False(polygon.IsRaycastLocationValid(new Vector2(-5, 10), null));
-        Assert.Equal(3, presses);
+        Assert.Equal(1, presses);
     }
 
     [Fact]
@@ -192,6 +196,7 @@ public class ServerAndPiecesTests
         Scene.Reset();
         var button = Placeholder<RotationButton>();
         button.point.position = new Vector3(-100, 0, 0);
+        button.GetComponent<PolygonCollider2D>().points = new[] { new Vector2(-100, -100), new Vector2(100, -100), new Vector2(0, 100) };
         var angles = new List<float>();
         button.OnChangeButton = a => angles.Add(a);
         Host.Drag(button.gameObject, 0, -100);
