@@ -38,7 +38,10 @@ public class DrumButton : MonoBehaviour
 
     public void OnDisable()
     {
-        AndroidApp.single.OnEvent = null;
+        if (AndroidApp.single)
+        {
+            AndroidApp.single.OnEvent = null;
+        }
     }
 
     public void startListen()

@@ -167,7 +167,8 @@ public class LibraryTests
         Assert.Empty(Scene.Errors);
     }
 
-    // An empty list is dragged and its start button pressed; it closes before AndroidApp is up.
+    // An empty list is dragged and its start button pressed; back on the practice screen with its pads, it
+    // closes before AndroidApp is up.
     [Fact]
     public void EmptyListDragsOpensAndClosesBeforeAndroidAppIsUp()
     {
@@ -175,6 +176,7 @@ public class LibraryTests
         list.scrolView.gameObject.SetActive(true);
         Host.Drag(list.scrolView.gameObject, 0, 100);
         Host.Click(list.btnStart.gameObject);
+        list.ShowPracticepagePanel();
         AndroidApp.single = null;
         list.gameObject.SetActive(false);
         Assert.Empty(Scene.Errors);
