@@ -405,7 +405,8 @@ public class PracticeSong : MonoBehaviour
 
     public   void OnDargPanel(Vector2 v2)
     {
-        if (cellList.Count == 0) { return; }
+        if (cellList.Count == 0)
+            return;
         cellList[minIndex].isSelect = false;
 
         min = 1000;
