@@ -84,6 +84,9 @@ public static class Program
         ui.MusicGame = Panel<MusicGameManage>("BaseCanvasGame", null,
             game => game.notePanel.NoteStartPoint.localPosition = new Vector3(0, 60, 0));
         canvas.SetActive(true);
+        // The metronome knob's hit area, as its prefab would hold it: a polygon about the knob.
+        ui.metronomePanel.btnRotation.GetComponent<PolygonCollider2D>().points =
+            new[] { new Vector2(-50, -50), new Vector2(50, -50), new Vector2(50, 50), new Vector2(-50, 50) };
     }
 
     // A stand-in for a prefab instance of the scene: its fields get blank children while it is inactive, the

@@ -32,13 +32,11 @@ public class MetronomeTests
         Assert.Equal(1, Cells(m)[0].nowState);
         Scene.Click("btnSpeedMinus");
         Assert.Equal("101", Scene.Text("speedtext"));
-        // The knob's centre below the pointer, its hit area about the pointer: dragging right turns it clockwise and speeds up.
-        m.btnRotation.point.position = new Vector3(0, -100, 0);
-        m.btnRotation.GetComponent<PolygonCollider2D>().points = new[] { new Vector2(-100, -100), new Vector2(100, -100), new Vector2(0, 100) };
-        Host.Drag(m.btnRotation.gameObject, 200, 0);
+        // The knob as the start builds it: a drag down from its centre speeds up, a drag right slows it again.
+        Host.Drag(m.btnRotation.gameObject, 0, -100);
         int turned = int.Parse(Scene.Text("speedtext"));
         Assert.True(turned > 101, "knob gave " + turned);
-        Host.Drag(m.btnRotation.gameObject, -200, 0);
+        Host.Drag(m.btnRotation.gameObject, 200, 0);
         Assert.True(int.Parse(Scene.Text("speedtext")) < turned);
 
         Scene.Click("Metronome(Clone)/btnBreak");
