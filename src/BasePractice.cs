@@ -64,7 +64,7 @@ public class BasePractice : MonoBehaviour
         ShowLevel(TwoLevelDirBox);
     }
 
-    public void TowPanelToThreePanel()
+    public void TwoPanelToThreePanel()
     {
         ShowLevel(ThreeLevelDirBox);
     }

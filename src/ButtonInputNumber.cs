@@ -47,7 +47,7 @@ public class ButtonInputNumber : MonoBehaviour
     {
         for (int i = 0; i < btnNums.Length; ++i)
         {
-            btnNums[i].GetComponent<NumButton>().OnClick = OnClikcNum;
+            btnNums[i].GetComponent<NumButton>().OnClick = OnClickNum;
             btnNums[i].GetComponent<NumButton>().Num = i;
         }
         btnClear.onClick.AddListener(() =>
@@ -75,7 +75,7 @@ public class ButtonInputNumber : MonoBehaviour
         bgBounds = RectTransformUtility.CalculateRelativeRectTransformBounds(transform.root, BgRt);
     }
 
-    private void OnClikcNum(params int[] i)
+    private void OnClickNum(params int[] i)
     {
         if (NewNum * 10 + i[0] < 500)
         { NewNum = NewNum * 10 + i[0];}

@@ -11,18 +11,18 @@ public static class GlobalTool
     /// <summary>
     /// Instantiates Resources "Prefab/<T's name>" and returns its T.
     /// </summary>
-    public static T LoadResouce<T>() where T : Component
+    public static T LoadResource<T>() where T : Component
     {
         GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/" + typeof(T).Name));
         return go.GetComponent<T>();
     }
 
     /// <summary>
-    /// As LoadResouce, placed under parent (the popup's floor).
+    /// As LoadResource, placed under parent (the popup's floor).
     /// </summary>
-    public static T LoadResourePopup<T>(int floor, GameObject parent) where T : Component
+    public static T LoadResourcePopup<T>(int floor, GameObject parent) where T : Component
     {
-        T popup = LoadResouce<T>();
+        T popup = LoadResource<T>();
         popup.transform.SetParent(parent.transform, false);
         return popup;
     }

@@ -20,7 +20,7 @@ public class Home : MonoBehaviour
     {
         ObjPopupExit.SetActive(false);
         btnBasePractice.onClick.AddListener(OnClickbtnBasePractice);
-        btnCounter.onClick.AddListener(OnClickbtnbtnCounter);
+        btnCounter.onClick.AddListener(OnClickbtnCounter);
         btnMetronome.onClick.AddListener(OnClickbtnMetronome);
         btnChangeMidi.onClick.AddListener(OnClickbtnChangeMidi);
         Resources.UnloadUnusedAssets();
@@ -37,7 +37,7 @@ public class Home : MonoBehaviour
         this.gameObject.SetActive(false);
     }
 
-    private void OnClickbtnbtnCounter()
+    private void OnClickbtnCounter()
     {
         UIManage.Single.counterPanel.ShowCounterPanel();
         this.gameObject.SetActive(false);
@@ -45,7 +45,7 @@ public class Home : MonoBehaviour
 
     private void OnClickbtnMetronome()
     {
-       UIManage.Single.metronomePanel.ShowMetronmePanel();
+       UIManage.Single.metronomePanel.ShowMetronomePanel();
        this.gameObject.SetActive(false);
     }
 

@@ -16,7 +16,7 @@ public class ItemTwoLevel : MonoBehaviour
 
     public void OnClickTwoBtn()
     {
-        UIManage.Single.basePracticePanel.TowPanelToThreePanel();
+        UIManage.Single.basePracticePanel.TwoPanelToThreePanel();
         StaticData.twolevelIndex = m_Index.ToString();
         UIManage.Single.basePracticePanel.RefreshThreeLevelDir(m_Data);
     }

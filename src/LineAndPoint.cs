@@ -13,7 +13,7 @@ public class LineAndPoint : MonoBehaviour
         vy = 0;
     }
 
-    public void RefeshPoint(float half, float now, float speed)
+    public void RefreshPoint(float half, float now, float speed)
     {
         if (half == 0 || speed == 0) return;
         float t = (10f * (half - now)/(half*2.0f))*speed;

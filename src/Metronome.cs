@@ -106,7 +106,7 @@ public class Metronome : MonoBehaviour
 
     private void OnEnable()
     {
-        StartCoroutine(RefeshTime());
+        StartCoroutine(RefreshTime());
     }
 
     private void Start()
@@ -227,7 +227,7 @@ public class Metronome : MonoBehaviour
         if (isPlay)
         {
             StopAllCoroutines();
-            StartCoroutine(RefeshTime());
+            StartCoroutine(RefreshTime());
             LightLine.SetActive(true);
         }
         else
@@ -235,7 +235,7 @@ public class Metronome : MonoBehaviour
             if (PlayIndex < CellList.Count)
             { CellList[PlayIndex].ISShowPlaying(false); }
             StopAllCoroutines();
-            StartCoroutine(RefeshTime());
+            StartCoroutine(RefreshTime());
             LightLine.SetActive(false);
         }
 
@@ -301,7 +301,7 @@ public class Metronome : MonoBehaviour
         CellList.Clear();
     }
 
-    IEnumerator RefeshTime()
+    IEnumerator RefreshTime()
     {
         while (true)
         {
@@ -366,7 +366,7 @@ public class Metronome : MonoBehaviour
     }
 
 
-    public void ShowMetronmePanel()
+    public void ShowMetronomePanel()
     {
         StaticData.PushBackStack(Break);
         LoadSet();

@@ -17,7 +17,7 @@ public class MidiKeyConfig : MonoBehaviour
         btnBreak.onClick.AddListener(() => { StaticData.PopBackStack(); Break(); });
     }
 
-    public void ShowMiidiKeyConfigPanel()
+    public void ShowMidiKeyConfigPanel()
     {
         StaticData.PushBackStack(Break);
         LoadMidiKey();

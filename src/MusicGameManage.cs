@@ -244,7 +244,7 @@ public class MusicGameManage : MonoBehaviour
         }
     }
 
-    public IEnumerator ShowClickEvalutedelta(int index, int type)
+    public IEnumerator ShowClickEvaluateDelta(int index, int type)
     {
 
         Transform btnT = UIManage.Single.MusicGame.notePanel.btnBottom[index].btn.transform;
@@ -275,7 +275,7 @@ public class MusicGameManage : MonoBehaviour
         Destroy(imgSprite);
     }
 
-    private IEnumerator ShowEvalutedelta()
+    private IEnumerator ShowEvaluateDelta()
     {
         StartShowTime = Time.time;
         if (!IsShowEva)

@@ -17,7 +17,7 @@ public class MusicListCell : MonoBehaviour
 
     public Button btnCell;
 
-    public IntArrayDelegate OnClikc;
+    public IntArrayDelegate OnClick;
 
     public float offsetY;
 

@@ -33,7 +33,7 @@ public class Note : MonoBehaviour
         HitImage.SetActive(true);
     }
 
-    public void DestoryGameObj(float i)
+    public void DestroyGameObj(float i)
     {
         ShowHit();
         DestroyObject(gameObject, i);

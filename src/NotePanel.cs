@@ -88,7 +88,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
         secondsBeforeNote = 3;
     }
     //按钮状态复原
-    public void ReserBtnState()
+    public void ResetBtnState()
     {
         for (int i = 0; i < btnBottom.Length; i++)
         {
@@ -257,7 +257,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
                 {
                     ClickButton(2);
                     Debug.Log("ClickButton打中2");
-                    StartCoroutine(UIManage.Single.MusicGame.ShowClickEvalutedelta(index, 2));
+                    StartCoroutine(UIManage.Single.MusicGame.ShowClickEvaluateDelta(index, 2));
                 }
             }
             else if (Mathf.Abs(jugdeys) < greatjusdge)
@@ -267,7 +267,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
                 {
                     ClickButton(1);
                     Debug.Log("ClickButton打中1");
-                    StartCoroutine(UIManage.Single.MusicGame.ShowClickEvalutedelta(index, 1));
+                    StartCoroutine(UIManage.Single.MusicGame.ShowClickEvaluateDelta(index, 1));
                 }
             }
             else if (jugdeys < -missjusdge)
@@ -292,7 +292,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
             {
                 if (NoteList[index] != null && NoteList[index][noteHave[index]] != null)
                 {
-                    NoteList[index][noteHave[index]].DestoryGameObj(0.5f);
+                    NoteList[index][noteHave[index]].DestroyGameObj(0.5f);
                     NoteList[index].RemoveAt(noteHave[index]);
                 }
                 break;
@@ -304,7 +304,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
                     if (NoteList[index] != null && NoteList[index][0] != null)
                     {
                         AddLastNote(NoteList[index][i].StartTime, index);
-                        NoteList[index][i].DestoryGameObj(0.5f);
+                        NoteList[index][i].DestroyGameObj(0.5f);
                     }
                     NoteList[index].RemoveAt(i);
                 }
@@ -318,7 +318,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
     /// y grows linearly with elapsed time. With dic 600 and secondsBeforeNote 3, a note 1.5 seconds
     /// after its start sits 300 units below its origin and reaches the line at 3 seconds.
     /// </summary>
-    public void RefeshNote(float time)
+    public void RefreshNote(float time)
     {
         for (int j = 0; j < NoteList.Count; j++)
         {
@@ -347,14 +347,14 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
                 if (NoteList[j][i].transform.localPosition.y - EndPosition.localPosition.y < -missjusdge)
                 {
                     AddLastNote(NoteList[j][i].StartTime, j);
-                    NoteList[j][i].DestoryGameObj(0);
+                    NoteList[j][i].DestroyGameObj(0);
                     NoteList[j].RemoveAt(i);
                     i--;
                     if (ClickButton != null)
                     {
                         ClickButton(0);
                         Debug.Log("ClickButton打中0");
-                        StartCoroutine(UIManage.Single.MusicGame.ShowClickEvalutedelta(j, 0));
+                        StartCoroutine(UIManage.Single.MusicGame.ShowClickEvaluateDelta(j, 0));
                     }
 
                 }
@@ -427,7 +427,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
         {
             for (int i = 0; i < NoteList[j].Count; i++)
             {
-                NoteList[j][i].DestoryGameObj(0);
+                NoteList[j][i].DestroyGameObj(0);
             }
             NoteList[j].Clear();
         }
@@ -455,7 +455,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
     /// <param name="currentTime"></param>
     public void OnUpdate(float currentTime)
     {
-        RefeshNote(currentTime);
+        RefreshNote(currentTime);
     }
     /// <summary>
     /// 监听个个轨道

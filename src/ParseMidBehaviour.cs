@@ -62,7 +62,7 @@ public class ParseMidBehaviour : MonoBehaviour
         midiPrase = false;
         audioLoad = false;
         audioSource = MusicManage.bgm;
-        CreatPlayerAndListeners(music.Url); // load midi
+        CreatePlayerAndListeners(music.Url); // load midi
         // Background music is loaded only when music.bg has more than nine characters; otherwise
         // audioLoad stays false.
         if (music.bg.Length > 9)
@@ -109,7 +109,7 @@ public class ParseMidBehaviour : MonoBehaviour
     /// <summary>
     /// load Midi file
     /// </summary>
-    private void CreatPlayerAndListeners(string path)
+    private void CreatePlayerAndListeners(string path)
     {
         UIManage.Single.WWWLoadFile(path, o =>
         {

@@ -42,7 +42,7 @@ public class PopupSet : UIbase
         {
             // MIDI配置
             HideView();
-            UIManage.Single.midiKeyConfigPanel.ShowMiidiKeyConfigPanel();
+            UIManage.Single.midiKeyConfigPanel.ShowMidiKeyConfigPanel();
             MidiInputNum.type = EMidiType.E17;
         });
 

@@ -380,7 +380,7 @@ public class PracticeMode : MonoBehaviour {
         UIManage.Single.MusicGame.Init();
         UIManage.Single.MusicGame.SetSpeed(speedState);
         UIManage.Single.countBackwardsPanel.StartCountBackwards(StartPlayMusicGame);
-        UIManage.Single.MusicGame.notePanel.ReserBtnState();
+        UIManage.Single.MusicGame.notePanel.ResetBtnState();
         MusicManage.Single.SetMute(true);
     }
 
@@ -418,7 +418,7 @@ public class PracticeMode : MonoBehaviour {
 
     public void Start() {
         showHight = scrollView.GetComponent<RectTransform>().rect.height;
-        scrollView.OnDragEnd = OnScrolViewValueChange;
+        scrollView.OnDragEnd = OnScrollViewValueChange;
         lAPoint = Line.gameObject.GetComponent<LineAndPoint>();
     }
 
@@ -646,7 +646,7 @@ public class PracticeMode : MonoBehaviour {
             if (!IsDownLoad)
                 UIManage.Single.WWWLoadFile (url, LoadBgm, type); // 非下载歌曲
             else
-                UIManage.Single.WWWLoadFile (url, DowlLoadBgm, type); // 下载歌曲(wav格式文件直接下载到本地)
+                UIManage.Single.WWWLoadFile (url, DownLoadBgm, type); // 下载歌曲(wav格式文件直接下载到本地)
         }
     }
     
@@ -663,7 +663,7 @@ public class PracticeMode : MonoBehaviour {
             MemoryStream m = new MemoryStream(wwwMusic.bytes);
             NAudio.Wave.WaveStream waveStream = new NAudio.Wave.Mp3FileReader(m);
             NAudio.Wave.WaveFileWriter.CreateWaveFile(Application.persistentDataPath +"/temp.wav", waveStream);// 歌曲文件存储到本地
-            UIManage.Single.WWWLoadFile(Application.persistentDataPath +"/temp.wav", DowlLoadBgm,1);
+            UIManage.Single.WWWLoadFile(Application.persistentDataPath +"/temp.wav", DownLoadBgm,1);
             LoadingScript.inst.Hide();
         }
     }
@@ -680,7 +680,7 @@ public class PracticeMode : MonoBehaviour {
     }
 
     // 下载歌曲(wav格式文件直接下载到本地)
-    void DowlLoadBgm(object o){
+    void DownLoadBgm(object o){
         using (WWW wwwMusic = o as WWW) {
             string[] arrVideoEffectName = wwwMusic.url.Split('.');
             string musicPath = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex;
@@ -713,7 +713,7 @@ public class PracticeMode : MonoBehaviour {
     /// <summary>
     /// 视图滚动停止监听
     /// </summary>
-    public void OnScrolViewValueChange(){
+    public void OnScrollViewValueChange(){
         for(int i=0;i<nowScore.config.Count-1;i++){
             if(1f-Mathf.Abs(nowScore.config[i+1].posy*imageScale)/(imageHight-showHight)<scrollView.verticalNormalizedPosition){
                 if(1f-Mathf.Abs(nowScore.config[i].posy*imageScale)/(imageHight-showHight)>scrollView.verticalNormalizedPosition){
@@ -910,7 +910,7 @@ public class PracticeMode : MonoBehaviour {
             for (int i = 0; i < knob; i++)
                 lineMovedTime += nowScore.list_everyNoteTime[i];
             float timeAdd = (aSource.time - lineMovedTime) % (nowScore.list_everyNoteTime[knob]/nowScore.list_note[knob]);
-            lAPoint.RefeshPoint(lineMoveTime, timeAdd, aSource.pitch);
+            lAPoint.RefreshPoint(lineMoveTime, timeAdd, aSource.pitch);
         }
         //节拍器
         if (aSource.time - lastMeter - nowScore.list_delaytime[knob]  >= nowScore.list_everyNoteTime[knob]/nowScore.list_note[knob])// 节拍器
@@ -1066,7 +1066,7 @@ public class PracticeMode : MonoBehaviour {
                     
             float lineMoveTime = interval/2/nowScore.note;// 线运动时间
             float timeAdd = aSource.time%(interval/nowScore.note);
-            lAPoint.RefeshPoint(lineMoveTime,timeAdd,aSource.pitch);
+            lAPoint.RefreshPoint(lineMoveTime,timeAdd,aSource.pitch);
         }
         while (aSource.time-lastMeter<0) {
             meterkonb--;

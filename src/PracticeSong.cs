@@ -50,7 +50,7 @@ public class PracticeSong : MonoBehaviour
     {
         localList = new Dictionary<string, object>();
         nowMusicConfig = new Dictionary<string, object>();
-        scrolView.onValueChanged.AddListener(OnDargPanel);
+        scrolView.onValueChanged.AddListener(OnDragPanel);
         
         cellList = new List<MusicListCell>();
         musicList = new List<MusicVO>();
@@ -71,7 +71,7 @@ public class PracticeSong : MonoBehaviour
 
         infoPanel.onClickButton = adadad;
 
-        practicePanel.OnEvent = NofityPracticeMode;
+        practicePanel.OnEvent = NotifyPracticeMode;
 
         ReadLocalList();
     }
@@ -161,7 +161,7 @@ public class PracticeSong : MonoBehaviour
     public IEnumerator sortCell()
     {
         yield return 0;
-        OnDargPanel(Vector2.zero);
+        OnDragPanel(Vector2.zero);
     }
     public void SelectMusic()
     {
@@ -171,7 +171,7 @@ public class PracticeSong : MonoBehaviour
 
     public   void  AddCell(MusicVO info, int index, bool isSelectCell  = false)
     {
-        MusicListCell tempCell = GlobalTool.LoadResouce<MusicListCell>();
+        MusicListCell tempCell = GlobalTool.LoadResource<MusicListCell>();
         tempCell.transform.SetParent(content.transform, false);
         tempCell.Init(info, index, OnClickCell);
         tempCell.SetIcon(0);
@@ -180,7 +180,7 @@ public class PracticeSong : MonoBehaviour
 
     public void AddCell2(MusicVO info, int index, bool isSelectCell = false)
     {
-        MusicListCell tempCell = GlobalTool.LoadResouce<MusicListCell>();
+        MusicListCell tempCell = GlobalTool.LoadResource<MusicListCell>();
         tempCell.transform.SetParent(content.transform, false);
         tempCell.Init(info, index, OnClickCellback);
         tempCell.SetIcon(0);
@@ -188,7 +188,7 @@ public class PracticeSong : MonoBehaviour
     }
     public void TextAddCell(MusicVO info, int index, bool isSelectCell = false)
     {
-        MusicListCell tempCell = GlobalTool.LoadResouce<MusicListCell>();
+        MusicListCell tempCell = GlobalTool.LoadResource<MusicListCell>();
         tempCell.transform.SetParent(content.transform, false);
         tempCell.Init(info, index, TextOnClickCell);
         tempCell.SetIcon(0);
@@ -212,7 +212,7 @@ public class PracticeSong : MonoBehaviour
             }
             Debug.Log(v);
             StopAllCoroutines();
-            StartCoroutine(MoverToMid(v));
+            StartCoroutine(MoveToMid(v));
 
             for (int i = 0; i < cellList.Count; i++)
             {
@@ -240,7 +240,7 @@ public class PracticeSong : MonoBehaviour
             }
             Debug.Log(v);
             StopAllCoroutines();
-            StartCoroutine(MoverToMid(v));
+            StartCoroutine(MoveToMid(v));
 
             for (int i = 0; i < cellList.Count; i++)
             {
@@ -281,7 +281,7 @@ public class PracticeSong : MonoBehaviour
             }
             Debug.Log(v);
             StopAllCoroutines();
-            StartCoroutine(MoverToMid(v));
+            StartCoroutine(MoveToMid(v));
 
             for (int i = 0; i < cellList.Count; i++)
             {
@@ -324,7 +324,7 @@ public class PracticeSong : MonoBehaviour
             }
             Debug.Log(v);
             StopAllCoroutines();
-            StartCoroutine(MoverToMid(v));
+            StartCoroutine(MoveToMid(v));
 
             for (int i = 0; i < cellList.Count; i++)
             {
@@ -337,7 +337,7 @@ public class PracticeSong : MonoBehaviour
 
     public  void TextAddCell2(MusicVO info, int index, bool isSelectCell = false)
     {
-        MusicListCell tempCell = GlobalTool.LoadResouce<MusicListCell>();
+        MusicListCell tempCell = GlobalTool.LoadResource<MusicListCell>();
         tempCell.transform.SetParent(content.transform, false);
         tempCell.Init(info, index,TextOnClickCell2);
         tempCell.SetIcon(0);
@@ -345,7 +345,7 @@ public class PracticeSong : MonoBehaviour
     }
     public void MusicAddCell(MusicVO info, int index, bool isSelectCell = false)
     {
-        MusicListCell tempCell = GlobalTool.LoadResouce<MusicListCell>();
+        MusicListCell tempCell = GlobalTool.LoadResource<MusicListCell>();
         tempCell.transform.SetParent(content.transform, false);
         tempCell.Init(info, index, MusicAddCellCallback);
         tempCell.SetIcon(0);
@@ -354,7 +354,7 @@ public class PracticeSong : MonoBehaviour
 
     public void MusicAddCell2(MusicVO info, int index, bool isSelectCell = false)
     {
-        MusicListCell tempCell = GlobalTool.LoadResouce<MusicListCell>();
+        MusicListCell tempCell = GlobalTool.LoadResource<MusicListCell>();
         tempCell.transform.SetParent(content.transform, false);
         tempCell.Init(info, index, MusicAddCellCallback2);
         tempCell.SetIcon(0);
@@ -379,7 +379,7 @@ public class PracticeSong : MonoBehaviour
             }
             Debug.Log(v);
             StopAllCoroutines();
-            StartCoroutine(MoverToMid(v));
+            StartCoroutine(MoveToMid(v));
 
             for (int i = 0; i < cellList.Count; i++)
             {
@@ -403,7 +403,7 @@ public class PracticeSong : MonoBehaviour
     }
 
 
-    public   void OnDargPanel(Vector2 v2)
+    public   void OnDragPanel(Vector2 v2)
     {
         if (cellList.Count == 0)
             return;
@@ -500,7 +500,7 @@ public class PracticeSong : MonoBehaviour
             v = 0;
         }
         StopAllCoroutines();
-        StartCoroutine(MoverToMid(v));
+        StartCoroutine(MoveToMid(v));
 
         for (int i = 0; i < cellList.Count; i++)
         {
@@ -527,7 +527,7 @@ public class PracticeSong : MonoBehaviour
             }
             Debug.Log(v);
             StopAllCoroutines();
-            StartCoroutine(MoverToMid(v));
+            StartCoroutine(MoveToMid(v));
 
             for (int i = 0; i < cellList.Count; i++)
             {
@@ -550,7 +550,7 @@ public class PracticeSong : MonoBehaviour
         minIndex = temp.index;
     }
 
-    public  IEnumerator MoverToMid(float result)
+    public  IEnumerator MoveToMid(float result)
     {
         Debug.Log(Mathf.Abs(result - scrolView.verticalNormalizedPosition) + "result" + result + "ver" + scrolView.verticalNormalizedPosition);
         while (Mathf.Abs(result - scrolView.verticalNormalizedPosition) > 0.001f)
@@ -799,7 +799,7 @@ public class PracticeSong : MonoBehaviour
         practicePanel.LoadNowScore(bgUrl, 2,false);
     }
 
-    private void NofityPracticeMode(params int[] info)
+    private void NotifyPracticeMode(params int[] info)
     {
         if(info[0] == 1)
         {

@@ -155,7 +155,7 @@ public class SetPos : MonoBehaviour
         {
             if (listlineX.Count > 0)
             {
-                Minuslinex();
+                MinusLineX();
             }
         });
         btnSave.onClick.AddListener(delegate ()
@@ -295,7 +295,7 @@ public class SetPos : MonoBehaviour
     /// <summary>
     /// 删除节拍横线
     /// </summary>
-    public void Minuslinex()
+    public void MinusLineX()
     {
         Destroy(nowLineX.gameObject);
         listlineX.RemoveAt(xIndex - 1);

@@ -73,73 +73,73 @@ public class UIManage : MonoBehaviour
         imageBg = GameObject.Find("Image");
         eventSystem = GameObject.Find("EventSystem");
 
-        metronomePanel = GlobalTool.LoadResouce<Metronome>();
+        metronomePanel = GlobalTool.LoadResource<Metronome>();
         metronomePanel.transform.SetParent(canvas, false);
         metronomePanel.gameObject.SetActive(false);
 
-        counterPanel = GlobalTool.LoadResouce<Counter>();
+        counterPanel = GlobalTool.LoadResource<Counter>();
         counterPanel.transform.SetParent(canvas, false);
         counterPanel.gameObject.SetActive(false);
 
-        homePanel = GlobalTool.LoadResouce<Home>();
+        homePanel = GlobalTool.LoadResource<Home>();
         homePanel.transform.SetParent(canvas, false);
         homePanel.gameObject.SetActive(true);
 
-        basePracticePanel = GlobalTool.LoadResouce<BasePractice>();
+        basePracticePanel = GlobalTool.LoadResource<BasePractice>();
         basePracticePanel.transform.SetParent(canvas, false);
         basePracticePanel.gameObject.SetActive(false);
 
-        midiKeyConfigPanel = GlobalTool.LoadResouce<MidiKeyConfig>();
+        midiKeyConfigPanel = GlobalTool.LoadResource<MidiKeyConfig>();
         midiKeyConfigPanel.transform.SetParent(canvas, false);
         midiKeyConfigPanel.gameObject.SetActive(false);
 
-        PracticePanel = GlobalTool.LoadResouce<PracticeSong>();
+        PracticePanel = GlobalTool.LoadResource<PracticeSong>();
         PracticePanel.transform.SetParent(canvas, false);
         PracticePanel.gameObject.SetActive(false);
 
-        countBackwardsPanel = GlobalTool.LoadResouce<CountBackwards>();
+        countBackwardsPanel = GlobalTool.LoadResource<CountBackwards>();
         countBackwardsPanel.transform.SetParent(floor3.transform, false);
         countBackwardsPanel.gameObject.SetActive(false);
 
 
         #region 弹窗加载
-        popupSet = GlobalTool.LoadResourePopup<PopupSet>(1, floor1);
+        popupSet = GlobalTool.LoadResourcePopup<PopupSet>(1, floor1);
         popupSet.SetType(1);
         popupSet.BangdingMask(mask1);
         popupSet.AddGroup(eventSystem);
         popupSet.gameObject.SetActive(false);
 
-        popupMidiSelect = GlobalTool.LoadResourePopup<PopupMidiSelect>(1, floor1);
+        popupMidiSelect = GlobalTool.LoadResourcePopup<PopupMidiSelect>(1, floor1);
         popupMidiSelect.SetType(1);
         popupMidiSelect.BangdingMask(mask1);
         popupMidiSelect.AddGroup(eventSystem);
         popupMidiSelect.gameObject.SetActive(false);
 
-        popupBluetoothSelect = GlobalTool.LoadResourePopup<PopupBluetoothSelect>(1, floor1);
+        popupBluetoothSelect = GlobalTool.LoadResourcePopup<PopupBluetoothSelect>(1, floor1);
         popupBluetoothSelect.SetType(1);
         popupBluetoothSelect.BangdingMask(mask1);
         popupBluetoothSelect.AddGroup(eventSystem);
         popupBluetoothSelect.gameObject.SetActive(false);
 
-        popupActive = GlobalTool.LoadResourePopup<PopupActive>(2, floor2);
+        popupActive = GlobalTool.LoadResourcePopup<PopupActive>(2, floor2);
         popupActive.SetType(1);
         popupActive.BangdingMask(mask2);
         popupActive.AddGroup(eventSystem);
         popupActive.gameObject.SetActive(false);
 
-        popupCommonality = GlobalTool.LoadResourePopup<PopupCommonality>(3, floor3);
+        popupCommonality = GlobalTool.LoadResourcePopup<PopupCommonality>(3, floor3);
         popupCommonality.SetType(1);
         popupCommonality.BangdingMask(mask3);
         popupCommonality.AddGroup(eventSystem);
         popupCommonality.gameObject.SetActive(false);
 
-        popupTitleCommonality = GlobalTool.LoadResourePopup<PopupTitleCommonality>(3, floor3);
+        popupTitleCommonality = GlobalTool.LoadResourcePopup<PopupTitleCommonality>(3, floor3);
         popupTitleCommonality.SetType(1);
         popupTitleCommonality.BangdingMask(mask3);
         popupTitleCommonality.AddGroup(eventSystem);
         popupTitleCommonality.gameObject.SetActive(false);
 
-        popupSkin = GlobalTool.LoadResourePopup<PopupSkin>(1, floor1);
+        popupSkin = GlobalTool.LoadResourcePopup<PopupSkin>(1, floor1);
         popupSkin.SetType(1);
         popupSkin.BangdingMask(mask1);
         popupSkin.AddGroup(eventSystem);

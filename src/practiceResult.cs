@@ -68,7 +68,7 @@ public class PracticeResult : MonoBehaviour
     {
         Debug.Log("ShowResult1:"+ music.name);
         gameObject.SetActive(true);
-        this.ClearALLStars();
+        this.ClearAllStars();
         UIManage.Single.MusicGame.CloseShowMGP();
         // 设置杯子
         Debug.Log(sc);
@@ -98,7 +98,7 @@ public class PracticeResult : MonoBehaviour
     {
         Debug.Log("ShowResult2:"+music.name);
         gameObject.SetActive(true);
-        this.ClearALLStars();
+        this.ClearAllStars();
         UIManage.Single.MusicGame.CloseShowMGP();
         // 设置杯子
         float score = GetScore(result);
@@ -263,7 +263,7 @@ public class PracticeResult : MonoBehaviour
     /// <summary>
     /// 清除所有星星
     /// </summary>
-    public void ClearALLStars()
+    public void ClearAllStars()
     {
         for (int i = 0; i < stars.Count; i++)
         {
@@ -295,7 +295,7 @@ public class PracticeResult : MonoBehaviour
         bool tempNumber = num > badScore * 100;
         if (num == 0)
         {
-            imageNumber prefab0 = GlobalTool.LoadResouce<imageNumber>();
+            imageNumber prefab0 = GlobalTool.LoadResource<imageNumber>();
             prefab0.gameObject.SetActive(true);
             prefab0.setNumberAndNumber(0, tempNumber);//设置数字和是否合格
             number.Add(prefab0);
@@ -303,7 +303,7 @@ public class PracticeResult : MonoBehaviour
         while (num > 0)
         {
             int mod = num % 10;
-            imageNumber prefab = GlobalTool.LoadResouce<imageNumber>();
+            imageNumber prefab = GlobalTool.LoadResource<imageNumber>();
             prefab.gameObject.SetActive(true);
             prefab.setNumberAndNumber(mod, tempNumber);//设置数字和是否合格
             num = num / 10;

@@ -132,7 +132,7 @@ public class GameTests
     {
         NotePanel lanes = Judge();
         lanes.AddNote(3, 0);
-        lanes.RefeshNote((60 - above) / 20);
+        lanes.RefreshNote((60 - above) / 20);
         lanes.OnButtonClick(3, false);
         Assert.Equal(1, UIManage.Single.MusicGame.Result[judged]);
         Assert.Equal(1, UIManage.Single.MusicGame.Result[1] + UIManage.Single.MusicGame.Result[2]);
@@ -144,16 +144,16 @@ public class GameTests
         NotePanel lanes = Judge();
         MusicGameManage game = UIManage.Single.MusicGame;
         lanes.AddNote(3, 0);
-        lanes.RefeshNote(2.5f);
+        lanes.RefreshNote(2.5f);
         lanes.OnButtonClick(3, false);
         Assert.Equal(new[] { 0, 0, 0, 0 }, game.Result);
-        lanes.RefeshNote(3);
+        lanes.RefreshNote(3);
         lanes.OnButtonClick(3, false);
         Assert.Equal(1, game.Result[2]);
         lanes.AddNote(3, 0);
-        lanes.RefeshNote(3.1f);
+        lanes.RefreshNote(3.1f);
         Assert.Equal(0, game.Result[0]);
-        lanes.RefeshNote(3.2f);
+        lanes.RefreshNote(3.2f);
         Assert.Equal(1, game.Result[0]);
     }
 
@@ -164,10 +164,10 @@ public class GameTests
         NotePanel lanes = Judge();
         MusicGameManage game = UIManage.Single.MusicGame;
         lanes.AddNote(3, 0);
-        lanes.RefeshNote(3);
+        lanes.RefreshNote(3);
         lanes.OnButtonClick(3, false);
         lanes.ResetNote(0);
-        lanes.RefeshNote(3);
+        lanes.RefreshNote(3);
         lanes.OnButtonClick(0, false);
         Assert.Equal(1, game.Result[2]);
         lanes.OnButtonClick(3, false);
@@ -182,7 +182,7 @@ public class GameTests
         lanes.AddNote(3, 0);
         lanes.ResetNote(10);
         UIManage.Single.PracticePanel.practicePanel.A2B = true;
-        lanes.RefeshNote(3);
+        lanes.RefreshNote(3);
         lanes.OnButtonClick(3, false);
         lanes.OnButtonClick(3, false);
         Assert.Equal(1, UIManage.Single.MusicGame.Result[2]);
@@ -208,7 +208,7 @@ public class GameTests
                 lanes.AddNote(i, 0);
             }
         }
-        lanes.RefeshNote(3);
+        lanes.RefreshNote(3);
         lanes.OnButtonClick(pad, false);
         Assert.Equal(lane < 0 ? 0 : 1, UIManage.Single.MusicGame.Result[2]);
     }
