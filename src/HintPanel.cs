@@ -5,18 +5,18 @@ using System.Collections.Generic;
 public class HintPanel : UIbase
 {
     private Text textHard;
-    private Text textContect;
+    private Text textContent;
     private GameObject btnPrefab;
     private List<GameObject> btns;
     public void Awake()
     {
         textHard = transform.GetChild(0).GetComponent<Text>();
-        textContect = transform.GetChild(1).GetComponent<Text>();
+        textContent = transform.GetChild(1).GetComponent<Text>();
         btnPrefab = transform.GetChild(2).GetChild(0).gameObject;
         btns = new List<GameObject>();
     }
 
-    public void ShowHint(string title, string contect, string[] button, params EventTriggerListener.VoidDel[] callBack)
+    public void ShowHint(string title, string content, string[] button, params EventTriggerListener.VoidDel[] callBack)
     {
         ClearButton();
         for (int i = 0; i < button.Length; ++i)
@@ -30,7 +30,7 @@ public class HintPanel : UIbase
             EventTriggerListener.Get(btn).onClick = callBack[i];
         }
         textHard.text = title;
-        textContect.text = contect;
+        textContent.text = content;
         ShowView();
     }
 

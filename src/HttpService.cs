@@ -78,8 +78,8 @@ public class HttpService : MonoBehaviour
 
     static public void PushMessage()
     {
-        HttpService httpServeice = GameObject.Find("Canvas").GetComponent<HttpService>();
-        httpServeice.PushFunction();
+        HttpService httpService = GameObject.Find("Canvas").GetComponent<HttpService>();
+        httpService.PushFunction();
     }
 
     void PushFunction()

@@ -17,10 +17,10 @@ public class ItemThreeLevel : MonoBehaviour
     string DownLoadMusicMp3Url;
     string DownLoadMusicJsonUrl;
 
-    string lockpicUrl;
-    string lockjsonUrl;
-    string lockmusicUlrmp3;
-    string lockmusicUlrwav;
+    string localPicUrl;
+    string localJsonUrl;
+    string localMusicUrlMp3;
+    string localMusicUrlWav;
 
     void Awake()
     {
@@ -40,10 +40,10 @@ public class ItemThreeLevel : MonoBehaviour
             StaticData.ThreelevelName = MusicNameTxt.text;
             StaticData.threelevelIndex = index.ToString();
             StaticData.MusicID = MusicID;
-            if((!GlobalTool.FileIsExist(lockmusicUlrwav, 1)
-                && !GlobalTool.FileIsExist(lockmusicUlrmp3, 1))
-                || !GlobalTool.FileIsExist(lockpicUrl, 1)
-                || !GlobalTool.FileIsExist(lockjsonUrl, 1))
+            if((!GlobalTool.FileIsExist(localMusicUrlWav, 1)
+                && !GlobalTool.FileIsExist(localMusicUrlMp3, 1))
+                || !GlobalTool.FileIsExist(localPicUrl, 1)
+                || !GlobalTool.FileIsExist(localJsonUrl, 1))
             {
                 UIManage.Single.popupCommonality.ShowView("本地文件丢失！\n请点击下载来获取完整的文件!", null);
                 return;
@@ -52,20 +52,20 @@ public class ItemThreeLevel : MonoBehaviour
             MusicVO vo = new MusicVO();
             vo.id = index.ToString();
             vo.name = StaticData.ThreelevelName;
-            vo.progess = 0;
+            vo.progress = 0;
             vo.isMusic = true;
-            vo.musicmuisc = true;
+            vo.inMusicList = true;
             LoadingScript.inst.ShowGoj();
             UIManage.Single.PracticePanel.practicePanel.Initialized(vo, 1, 1);
-            UIManage.Single.PracticePanel.practicePanel.LoadNowScore(lockpicUrl, 1,false);
-            UIManage.Single.PracticePanel.practicePanel.LoadConfig(lockjsonUrl, 1,false);
-            if (GlobalTool.FileIsExist(lockmusicUlrmp3, 1))
+            UIManage.Single.PracticePanel.practicePanel.LoadNowScore(localPicUrl, 1,false);
+            UIManage.Single.PracticePanel.practicePanel.LoadConfig(localJsonUrl, 1,false);
+            if (GlobalTool.FileIsExist(localMusicUrlMp3, 1))
             {
-                UIManage.Single.PracticePanel.practicePanel.LoadMusic(lockmusicUlrmp3, 1, false);
+                UIManage.Single.PracticePanel.practicePanel.LoadMusic(localMusicUrlMp3, 1, false);
             }
             else
             {
-                UIManage.Single.PracticePanel.practicePanel.LoadMusic(lockmusicUlrwav, 1, false);
+                UIManage.Single.PracticePanel.practicePanel.LoadMusic(localMusicUrlWav, 1, false);
             }
             UIManage.Single.basePracticePanel.gameObject.SetActive(false);
             UIManage.Single.PracticePanel.ShowPanel();
@@ -83,15 +83,15 @@ public class ItemThreeLevel : MonoBehaviour
         DownLoadMusicMp3Url = mp3url;
         DownLoadMusicJsonUrl = jsonurl;
 
-        lockpicUrl = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".png";
-        lockjsonUrl = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".json";
-        lockmusicUlrmp3 = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".mp3";
-        lockmusicUlrwav = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".wav";
+        localPicUrl = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".png";
+        localJsonUrl = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".json";
+        localMusicUrlMp3 = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".mp3";
+        localMusicUrlWav = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex + "/" + MusicID + ".wav";
 
-        if ((!GlobalTool.FileIsExist(lockmusicUlrwav, 1) 
-            && !GlobalTool.FileIsExist(lockmusicUlrmp3, 1))
-            || !GlobalTool.FileIsExist(lockpicUrl, 1)
-            || !GlobalTool.FileIsExist(lockjsonUrl, 1))
+        if ((!GlobalTool.FileIsExist(localMusicUrlWav, 1) 
+            && !GlobalTool.FileIsExist(localMusicUrlMp3, 1))
+            || !GlobalTool.FileIsExist(localPicUrl, 1)
+            || !GlobalTool.FileIsExist(localJsonUrl, 1))
         {
             DownLoadBtn.enabled = true;
             DownLoadBtn.GetComponent<Image>().color = new Color(1, 1, 1, 1);

@@ -209,12 +209,12 @@ public class MusicGameManage : MonoBehaviour
             case 2:
                 combo.Number++;
                 StaticData.Maxcombo = combo.Number > StaticData.Maxcombo ? combo.Number : StaticData.Maxcombo;
-                StaticData.corret++;
+                StaticData.correct++;
                 Result[2]++;
                 break;
             case 1:
                 combo.Number++;
-                StaticData.corret++;
+                StaticData.correct++;
                 StaticData.Maxcombo = combo.Number > StaticData.Maxcombo ? combo.Number : StaticData.Maxcombo;
                 Result[1]++;
                 break;

@@ -13,7 +13,7 @@ public class MusicInfoPanel : MonoBehaviour
     public Button[] btns;
     private Button btnbreak;
 
-    private int progess;
+    private int progress;
 
     private void Awake()
     {
@@ -26,7 +26,7 @@ public class MusicInfoPanel : MonoBehaviour
         btnbreak = transform.Find("Break").GetComponent<Button>();
         btns[0].onClick.AddListener(delegate ()
         {
-            if (progess<0)
+            if (progress<0)
             {
                 return;
             }
@@ -37,7 +37,7 @@ public class MusicInfoPanel : MonoBehaviour
         });
         btns[1].onClick.AddListener(delegate ()
         {
-            if (progess < 1)
+            if (progress < 1)
             {
                 return;
             }
@@ -49,7 +49,7 @@ public class MusicInfoPanel : MonoBehaviour
         });
         btns[2].onClick.AddListener(delegate ()
         {
-            if (progess < 2)
+            if (progress < 2)
             {
                 return;
             }
@@ -60,7 +60,7 @@ public class MusicInfoPanel : MonoBehaviour
         });
         btns[3].onClick.AddListener(delegate ()
         {
-            if (progess < 3)
+            if (progress < 3)
             {
                 return;
             }
@@ -94,7 +94,7 @@ public class MusicInfoPanel : MonoBehaviour
 
     public void SetActive(int i)
     {
-        progess = i;
+        progress = i;
         AllSetDisActive();
         bool bopass = false;
         while (i+1>=1)

@@ -58,7 +58,7 @@ public class MusicListCell : MonoBehaviour
         musicName.text = music.name;
         info = music;
         this.index = index;
-        SetIcon(music.progess);
+        SetIcon(music.progress);
     }
 
     public void SetPosY(float i)

@@ -14,9 +14,9 @@ public class MusicVO
     public string difficulty;
     [Obsolete("")]
     public string muiscscore;
-    public int progess = -1;
+    public int progress = -1;
     public bool isReturn;
-    public bool musicmuisc;
+    public bool inMusicList;
 
 
 }

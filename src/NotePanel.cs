@@ -229,28 +229,28 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
         btnBottom[index].SetPower(g);
         for (int i = 0; i < NoteList[index].Count; i++)
         {
-            // jugdeys is the lead note's height above the line. In A-B practice with replayed
+            // judgeY is the lead note's height above the line. In A-B practice with replayed
             // notes, the note at noteHave[index] is judged instead, so leftover notes before it
             // are passed over. With the default windows, a note 1.5 units above the line is under
             // greatjusdge 2 but not under prefectJusdge 1, so it scores great.
-            float jugdeys = 1000;
+            float judgeY = 1000;
             if (noteHave.ContainsKey(index))
             {
                 if (NoteList[index].Count > noteHave[index] && UIManage.Single.PracticePanel.practicePanel.A2B)
                 {
-                    jugdeys = NoteList[index][noteHave[index]].transform.localPosition.y - EndPosition.localPosition.y;
+                    judgeY = NoteList[index][noteHave[index]].transform.localPosition.y - EndPosition.localPosition.y;
                 }
                 else
                 {
-                    jugdeys = NoteList[index][0].transform.localPosition.y - EndPosition.localPosition.y;
+                    judgeY = NoteList[index][0].transform.localPosition.y - EndPosition.localPosition.y;
                 }
             }
             else
             {
-                jugdeys = NoteList[index][0].transform.localPosition.y - EndPosition.localPosition.y;
+                judgeY = NoteList[index][0].transform.localPosition.y - EndPosition.localPosition.y;
             }
 
-            if (Mathf.Abs(jugdeys) < prefectJusdge)
+            if (Mathf.Abs(judgeY) < prefectJusdge)
             {
                 btnBottom[index].ShowhitAmin();
                 if (ClickButton != null)
@@ -260,7 +260,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
                     StartCoroutine(UIManage.Single.MusicGame.ShowClickEvaluateDelta(index, 2));
                 }
             }
-            else if (Mathf.Abs(jugdeys) < greatjusdge)
+            else if (Mathf.Abs(judgeY) < greatjusdge)
             {
                 btnBottom[index].ShowhitAmin();
                 if (ClickButton != null)
@@ -270,7 +270,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
                     StartCoroutine(UIManage.Single.MusicGame.ShowClickEvaluateDelta(index, 1));
                 }
             }
-            else if (jugdeys < -missjusdge)
+            else if (judgeY < -missjusdge)
             {
                 continue;
             }

@@ -31,8 +31,8 @@ public class PopupSkin : UIbase
 
     void Start()
     {
-        int nowSinIndex = PlayerPrefs.GetInt("SkinIndex");
-        SetTog(nowSinIndex);
+        int nowSkinIndex = PlayerPrefs.GetInt("SkinIndex");
+        SetTog(nowSkinIndex);
     }
     void Update()
     {

@@ -295,7 +295,7 @@ public class PracticeMode : MonoBehaviour {
                 dotA.knob = now.knob;
                 dotA.page = now.page;
                 dotA.timeknob = knob;
-                dotA.meterKnob = meterkonb;
+                dotA.meterKnob = meterKnob;
                 SetAnchoredPos (pointA.GetComponent<RectTransform> (), nowScore.config [now.page].posx [now.knob] [0], nowScore.config [now.page].posy);
                 UIManage.Single.MusicGame.notePanel.isDestory = false;
             }
@@ -401,7 +401,7 @@ public class PracticeMode : MonoBehaviour {
         lastMeter = 0;
         comber.Number = 0;
         maxComber = 0;
-        meterkonb = 0;
+        meterKnob = 0;
         meterNum = 1;
         score = 0;
         isUseA2B = false;
@@ -468,7 +468,7 @@ public class PracticeMode : MonoBehaviour {
             starList = new List<GameObject> ();
         }
         nowMode =mode;
-        StaticData.typediffculty = mode;
+        StaticData.typeDifficulty = mode;
         StaticData.PushBackStack(Break);
         nowMusic = music;
         aSource = MusicManage.bgm;
@@ -503,7 +503,7 @@ public class PracticeMode : MonoBehaviour {
         UIManage.Single.MusicGame.notePanel.isDurm = false;
         lastMeter = 0;
         comber.Number = 0;
-        meterkonb=0;
+        meterKnob=0;
         meterNum=1;
 
         Debug.Log("mode"+mode);
@@ -888,7 +888,7 @@ public class PracticeMode : MonoBehaviour {
             fun_OldMusicDataCount();
 
     }
-    private int meterNum,meterkonb;
+    private int meterNum,meterKnob;
     private bool isloadFile,isloadPng,isloadConfig;
     private bool PlayFirst;
     /// <summary>
@@ -928,7 +928,7 @@ public class PracticeMode : MonoBehaviour {
             meterNum++;
             meterNum = meterNum % nowScore.list_note[knob];
             if (meterNum == 0)
-                meterkonb++;
+                meterKnob++;
         }
 
         //音乐播放判断
@@ -1069,8 +1069,8 @@ public class PracticeMode : MonoBehaviour {
             lAPoint.RefreshPoint(lineMoveTime,timeAdd,aSource.pitch);
         }
         while (aSource.time-lastMeter<0) {
-            meterkonb--;
-            lastMeter = meterkonb*interval + interval*meterNum/nowScore.note;
+            meterKnob--;
+            lastMeter = meterKnob*interval + interval*meterNum/nowScore.note;
         }
         if (aSource.time - lastMeter >= interval/nowScore.note) {
             if (togMetron.isOn) {
@@ -1081,11 +1081,11 @@ public class PracticeMode : MonoBehaviour {
                 }
             }
 
-            lastMeter = meterkonb*interval + interval*meterNum/nowScore.note;
+            lastMeter = meterKnob*interval + interval*meterNum/nowScore.note;
             meterNum++;
             meterNum = meterNum%nowScore.note;
             if (meterNum == 0) {
-                meterkonb += 1;
+                meterKnob += 1;
             }
 
         }
@@ -1173,10 +1173,10 @@ public class PracticeMode : MonoBehaviour {
                 lastTime += nowScore.list_everyNoteTime[i];
             }
             aSource.time = lastTime+ this.lastTime + 0.1f;
-            meterkonb = dotA.meterKnob;
+            meterKnob = dotA.meterKnob;
             meterNum = 0;
             float lastMeter = 0;
-            for (int j = 0; j < meterkonb; j++)
+            for (int j = 0; j < meterKnob; j++)
             {
                 lastMeter += nowScore.list_everyNoteTime[j];
             }
@@ -1194,9 +1194,9 @@ public class PracticeMode : MonoBehaviour {
             now.knob = dotA.knob;
             PlayFirst=true;
             aSource.time = this.dotA.timeknob*interval+lastTime+0.1f;
-            meterkonb = dotA.meterKnob;
+            meterKnob = dotA.meterKnob;
             meterNum = 0;
-            lastMeter = meterkonb*interval;
+            lastMeter = meterKnob*interval;
             knob = dotA.timeknob;
             if(now.page != dotA.page){
                 now.page = dotA.page;
@@ -1214,9 +1214,9 @@ public class PracticeMode : MonoBehaviour {
             score = 0;
         }
 
-        Debug.Log("correct=" + StaticData.corret + "noteNum=" + StaticData.noteNum + "miss=" + StaticData.miss);
-        score = (int)((float)StaticData.corret / (float)StaticData.noteNum * 100);
-        if (StaticData.miss + StaticData.corret < StaticData.noteNum)
+        Debug.Log("correct=" + StaticData.correct + "noteNum=" + StaticData.noteNum + "miss=" + StaticData.miss);
+        score = (int)((float)StaticData.correct / (float)StaticData.noteNum * 100);
+        if (StaticData.miss + StaticData.correct < StaticData.noteNum)
             score = 0;
 
 
@@ -1224,7 +1224,7 @@ public class PracticeMode : MonoBehaviour {
 
 
         if(str == null){
-            if(StaticData.typediffculty.Equals(0)){
+            if(StaticData.typeDifficulty.Equals(0)){
                 if (bool_IsNowMusic)
                 {
                     str = StaticData.Maxcombo.ToString() + "|" + ((int)(Time.time - startTime)).ToString() + "|" + nowScore.list_Pai[0].ToString("0.##") + "|" + score;
@@ -1234,10 +1234,10 @@ public class PracticeMode : MonoBehaviour {
                     str = StaticData.Maxcombo.ToString() + "|" + ((int)(Time.time - startTime)).ToString() + "|" + nowScore.pai.ToString("0.##") + "|" + score;
                 }
             }else{
-                str = StaticData.Maxcombo.ToString() +"|"+ StaticData.miss +"|"+ StaticData.corret+"|" +score;
+                str = StaticData.Maxcombo.ToString() +"|"+ StaticData.miss +"|"+ StaticData.correct+"|" +score;
             }
         }
-        Debug.Log(StaticData.typediffculty);
+        Debug.Log(StaticData.typeDifficulty);
         Debug.Log("=================GameOver");
         UIManage.Single.PracticePanel.ShowResult(nowMusic, StaticData.miss, StaticData.Maxcombo, score, score>0);
         Debug.Log(score);
@@ -1261,7 +1261,7 @@ public class PracticeMode : MonoBehaviour {
         StaticData.grade = score;
         if (str == null)
         {
-            if (StaticData.typediffculty.Equals(0))
+            if (StaticData.typeDifficulty.Equals(0))
             {
                 if (bool_IsNowMusic)
                 {
@@ -1276,7 +1276,7 @@ public class PracticeMode : MonoBehaviour {
             }
             else
             {
-                str = StaticData.Maxcombo.ToString() + "|" + StaticData.miss + "|" + StaticData.corret + "|" + StaticData.grade.ToString();
+                str = StaticData.Maxcombo.ToString() + "|" + StaticData.miss + "|" + StaticData.correct + "|" + StaticData.grade.ToString();
             }
         }
 

@@ -106,9 +106,9 @@ public class PracticeSong : MonoBehaviour
         MusicVO m1 = new MusicVO();
         m1.id = "0";
         m1.name = "0";
-        m1.progess = 0;
+        m1.progress = 0;
         m1.isMusic = true; ;
-        m1.musicmuisc = true;
+        m1.inMusicList = true;
         LoadingScript.inst.ShowGoj();
         practicePanel.Initialized(m1, 1, 1);
 
@@ -154,8 +154,8 @@ public class PracticeSong : MonoBehaviour
                 break;
         }
         selectMode = info[0];
-        StaticData.typediffculty = info[0];
-        Debug.Log(StaticData.typediffculty);
+        StaticData.typeDifficulty = info[0];
+        Debug.Log(StaticData.typeDifficulty);
     }
 
     public IEnumerator sortCell()
@@ -446,7 +446,7 @@ public class PracticeSong : MonoBehaviour
         if (info[0] == 0 && info[1] == 4)
         {
             if (!cellList[nowIndex].isReturn) {
-                if (!cellList[nowIndex].info.musicmuisc) { 
+                if (!cellList[nowIndex].info.inMusicList) { 
                     StaticData.selectMusic = StaticData.selectMusic + "|" + cellList[nowIndex].id.ToString();
                 }
                 else if (cellList[nowIndex].isMusic)
@@ -465,7 +465,7 @@ public class PracticeSong : MonoBehaviour
             else
             {
                 Debug.Log(nowIndex);
-                if (!cellList[nowIndex].info.musicmuisc)
+                if (!cellList[nowIndex].info.inMusicList)
                 {
                     string[] temp = StaticData.selectMusic.Split('|');
                     if (temp.Length > 1)
@@ -668,7 +668,7 @@ public class PracticeSong : MonoBehaviour
             MusicVO mvo = new MusicVO();
             mvo.id = temp["id"].ToString();
             mvo.name = temp["name"].ToString();
-            mvo.progess = int.Parse(temp["result"].ToString());
+            mvo.progress = int.Parse(temp["result"].ToString());
             if (temp["isPublic"].ToString().Equals("0")) {
                 mvo.isMusic = false;
             }
@@ -676,7 +676,7 @@ public class PracticeSong : MonoBehaviour
             {
                 mvo.isMusic = true;
             }
-            mvo.musicmuisc = true;
+            mvo.inMusicList = true;
             musicList.Add(mvo);
 
 
@@ -687,7 +687,7 @@ public class PracticeSong : MonoBehaviour
         mvo2.id = temp2[temp2.Length - 1];
         mvo2.name = "返回上一级";
         mvo2.isReturn = true;
-        mvo2.musicmuisc = true;
+        mvo2.inMusicList = true;
         MusicAddCell2(mvo2, array.Count, true);
 
         minIndex = 0;
@@ -774,14 +774,14 @@ public class PracticeSong : MonoBehaviour
         infoPanel.gameObject.SetActive(true);
         resultPanel.gameObject.SetActive(false);
         practicePanel.gameObject.SetActive(false);
-        infoPanel.SetActive(nowIndex < cellList.Count ? cellList[nowIndex].info.progess : -1);
+        infoPanel.SetActive(nowIndex < cellList.Count ? cellList[nowIndex].info.progress : -1);
     }
 
     public void RequestMusicList(MusicVO music)
     {
         nowMusicConfig = new Dictionary<string, object>();
         nowMusicConfig.Add("name", music.name);
-        nowMusicConfig.Add("progress", music.progess);
+        nowMusicConfig.Add("progress", music.progress);
     }
 
     public void CallBackGetMusicConfig(Hashtable ht)

@@ -22,10 +22,10 @@ public static class StaticData
     public static int noteNum;
     public static int MusicJSONMidiCount;
     public static int Maxcombo;
-    public static int corret;
+    public static int correct;
     public static int miss;
     public static int grade = 100;
-    public static int typediffculty;
+    public static int typeDifficulty;
     public static bool MusicIsPlayToOver;
     public static bool readMusic;
     public static string selectMusic = "";

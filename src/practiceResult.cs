@@ -19,14 +19,14 @@ public class PracticeResult : MonoBehaviour
     public Button BtnResult;
     private const float badScore = 0.6f;
     private const float excellentScore = 0.8f;
-    private const float prefectScore = 0.9f;
+    private const float perfectScore = 0.9f;
     private const int great = 2;
     public Transform numberPanel;
     private static int[] GoodOrange = new int[] { 232, 143, 24 };
     private static int[] GoodOrange1 = new int[] { 187, 68, 34 };
     private static int[] BadBlack = new int[] { 109, 109, 109 };
     private static int[] BadBlack1 = new int[] { 42, 42, 42 };
-    private const int prefect = 5;
+    private const int perfect = 5;
     private List<GameObject> stars;
     private List<imageNumber> number;
 
@@ -103,7 +103,7 @@ public class PracticeResult : MonoBehaviour
         // 设置杯子
         float score = GetScore(result);
         int noteNum = StaticData.noteNum;
-        int combinenote = (int)((result[2] * prefect + result[1] * great) * 100 / (noteNum * 5f));
+        int combinenote = (int)((result[2] * perfect + result[1] * great) * 100 / (noteNum * 5f));
         if (result[0] + result[1] + result[2] < StaticData.noteNum)
         {
             //还有音符没有播放
@@ -220,7 +220,7 @@ public class PracticeResult : MonoBehaviour
         {
             return 0;
         }
-        int num = result[2] * prefect + result[1] * great;
+        int num = result[2] * perfect + result[1] * great;
         return (num) / (noteNum * 5f);
     }
     /// <summary>
@@ -317,7 +317,7 @@ public class PracticeResult : MonoBehaviour
     }
     public void OnDisable()
     {
-        StaticData.corret = 0;
+        StaticData.correct = 0;
         StaticData.grade = 100;
         StaticData.miss = 0;
         StaticData.Maxcombo = 0;

@@ -229,7 +229,7 @@ public class GameTests
         Assert.Equal(new[] { 1, 1, 2, 2 }, game.Result);
         Assert.Equal(1, game.combo.Number);
         Assert.Equal(95, game.HpBar.value);
-        Assert.Equal(new[] { 3, 1, 2 }, new[] { StaticData.corret, StaticData.miss, StaticData.Maxcombo });
+        Assert.Equal(new[] { 3, 1, 2 }, new[] { StaticData.correct, StaticData.miss, StaticData.Maxcombo });
         game.nowState = 1;
         UIManage.Single.PracticePanel.practicePanel.isStart = true;
         game.OnHitNote(0);
