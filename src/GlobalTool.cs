@@ -42,7 +42,7 @@ public static class GlobalTool
         Directory.Delete(path, true);
     }
 
-    public static void FileDDe(string path)
+    public static void DeleteFile(string path)
     {
         if (File.Exists(path))
             File.Delete(path);

@@ -26,7 +26,7 @@ public class ItemThreeLevel : MonoBehaviour
     {
         DownLoadBtn.onClick.AddListener(() =>
         {
-            LoadingScript.inst.ShowGoj();
+            LoadingScript.inst.Show();
             UIManage.Single.basePracticePanel.DownLoaditem = index;
             StaticData.ThreelevelName = MusicNameTxt.text;
             StaticData.MusicID = MusicID;
@@ -55,7 +55,7 @@ public class ItemThreeLevel : MonoBehaviour
             vo.progress = 0;
             vo.isMusic = true;
             vo.inMusicList = true;
-            LoadingScript.inst.ShowGoj();
+            LoadingScript.inst.Show();
             UIManage.Single.PracticePanel.practicePanel.Initialized(vo, 1, 1);
             UIManage.Single.PracticePanel.practicePanel.LoadNowScore(localPicUrl, 1,false);
             UIManage.Single.PracticePanel.practicePanel.LoadConfig(localJsonUrl, 1,false);
@@ -72,12 +72,12 @@ public class ItemThreeLevel : MonoBehaviour
         });
     }
 
-    public void Reset(int musicid,string name, int le,int num, string pngurl,string mp3url,string jsonurl)
+    public void Reset(int musicid,string name, int level,int num, string pngurl,string mp3url,string jsonurl)
     {
         MusicID = musicid;
         index = num;
         MusicNameTxt.text = name;
-        MusicLevelObj.transform.GetChild(le).gameObject.SetActive(true);
+        MusicLevelObj.transform.GetChild(level).gameObject.SetActive(true);
 
         DownLoadMusicPngUrl = pngurl;
         DownLoadMusicMp3Url = mp3url;

@@ -16,7 +16,7 @@ public class LoadingScript : MonoBehaviour
         inst = this;
     }
 
-    public void ShowGoj()
+    public void Show()
     {
         goj.SetActive(true);
     }

@@ -220,7 +220,7 @@ public class Metronome : MonoBehaviour
 
     void PlayMeter()
     {
-        datatime = 0;
+        tickTime = 0;
         isPlay = !isPlay;
         imgPause.SetActive(isPlay);
 
@@ -340,9 +340,9 @@ public class Metronome : MonoBehaviour
 
             Speed = int.Parse(metronomeSet["speed"] as string);
             MeterNum = int.Parse(metronomeSet["note"] as string);
-            List<object> List = metronomeSet["meter"] as List<object>;
-            for (int i = 0; i < List.Count; i++)
-            { AddCellList(int.Parse(List[i] as string)); }
+            List<object> meter = metronomeSet["meter"] as List<object>;
+            for (int i = 0; i < meter.Count; i++)
+            { AddCellList(int.Parse(meter[i] as string)); }
         }
 
     }
@@ -386,31 +386,31 @@ public class Metronome : MonoBehaviour
         float timeMoment = Time.realtimeSinceStartup;
         if (isPlay && CellList.Count > 0)
         {
-            if (timeMoment - datatime > blankingTime)
-                fun_();
+            if (timeMoment - tickTime > blankingTime)
+                Tick();
         }
     }
 
-    void fun_()
+    void Tick()
     {
        
-        if (datatime > 0)
+        if (tickTime > 0)
         {
-            datatime += blankingTime;
+            tickTime += blankingTime;
             PlayIndex = PlayIndex >= CellList.Count ? 0 : PlayIndex;
             CellList[PlayIndex].ISShowPlaying(false);
             PlayIndex = ((PlayIndex + 1 >= CellList.Count) ? 0 : PlayIndex + 1);
         }
         else
         {
-            datatime = Time.realtimeSinceStartup;
+            tickTime = Time.realtimeSinceStartup;
         }
         CellList[PlayIndex].ISShowPlaying(true);
         MusicManage.Single.PlayMusic(CellList[PlayIndex].nowState - 1);
         Debug.Log("标准间隔：" + blankingTime + "           参照间隔："
-            + datatime + "          当前系统时间：" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss fff") + "          当前游戏时间：" + Time.realtimeSinceStartup + "         上一次游戏时间：" + ssss + "           实际间隔" + (Time.realtimeSinceStartup - ssss));
-        ssss = Time.realtimeSinceStartup;
+            + tickTime + "          当前系统时间：" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss fff") + "          当前游戏时间：" + Time.realtimeSinceStartup + "         上一次游戏时间：" + lastRealTickTime + "           实际间隔" + (Time.realtimeSinceStartup - lastRealTickTime));
+        lastRealTickTime = Time.realtimeSinceStartup;
     }
-    float datatime = -1f;
-    float ssss = -1f;
+    float tickTime = -1f;
+    float lastRealTickTime = -1f;
 }

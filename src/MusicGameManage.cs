@@ -105,7 +105,7 @@ public class MusicGameManage : MonoBehaviour
     {
         if (nowState == 1)
         {
-            notePanel.OnNoteChick = onTrigger;
+            notePanel.OnNoteTrigger = onTrigger;
         }
     }
 

@@ -38,7 +38,7 @@ public class NoteBottomBtn : MonoBehaviour
     }
 
     //创建点击的方法
-    public void fun_Ani()
+    public void PlayClickAnim()
     {
         if (Ani_Btn!=null)
         {
@@ -109,7 +109,7 @@ public class NoteBottomBtn : MonoBehaviour
         StopAllCoroutines();
     }
 
-    public void ShowhitAmin()
+    public void ShowHitAnim()
     {
        
         

@@ -22,7 +22,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
     /// Raised with the lane index when a note reaches the line while moving, whether or not it is
     /// hit.
     /// </summary>
-    public IntArrayDelegate OnNoteChick;
+    public IntArrayDelegate OnNoteTrigger;
     /// <summary>
     /// Receives the judgement code: 2 for perfect, 1 for great, 0 for miss.
     /// </summary>
@@ -225,7 +225,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
 
 
         // The pad animates and shows the velocity g even when no note is judged.
-        btnBottom[index].fun_Ani();//调用点击函数
+        btnBottom[index].PlayClickAnim();//调用点击函数
         btnBottom[index].SetPower(g);
         for (int i = 0; i < NoteList[index].Count; i++)
         {
@@ -252,7 +252,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
 
             if (Mathf.Abs(judgeY) < prefectJusdge)
             {
-                btnBottom[index].ShowhitAmin();
+                btnBottom[index].ShowHitAnim();
                 if (ClickButton != null)
                 {
                     ClickButton(2);
@@ -262,7 +262,7 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
             }
             else if (Mathf.Abs(judgeY) < greatjusdge)
             {
-                btnBottom[index].ShowhitAmin();
+                btnBottom[index].ShowHitAnim();
                 if (ClickButton != null)
                 {
                     ClickButton(1);
@@ -332,11 +332,11 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
 
                 // Fires once per note within 0.1 seconds of reaching the line, and isPlay stops it
                 // from firing again on later frames.
-                if (OnNoteChick != null &&
+                if (OnNoteTrigger != null &&
                     Math.Abs(now - this.secondsBeforeNote) < 0.1f && !NoteList[j][i].isPlay)
                 {
                     NoteList[j][i].isPlay = true;
-                    OnNoteChick(j);
+                    OnNoteTrigger(j);
                     Debug.Log("打中1");
                 }
 

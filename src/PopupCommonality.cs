@@ -9,24 +9,24 @@ public class PopupCommonality : UIbase
     public Text TextHelp;
     public Button BtnBack;
 
-    private Action ActAddA;
+    private Action onClose;
 
     private void Awake()
     {
         BtnBack.onClick.AddListener(delegate ()
         {
             HideView();
-            if (ActAddA != null)
+            if (onClose != null)
             {
-                ActAddA();
+                onClose();
             }
         });
     }
 
-    public void ShowView(string txt, Action adda = null)
+    public void ShowView(string txt, Action callBack = null)
     {
         ShowView();
         TextHelp.text = txt;
-        ActAddA = adda;
+        onClose = callBack;
     }
 }

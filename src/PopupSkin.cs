@@ -40,12 +40,12 @@ public class PopupSkin : UIbase
 
     public void SetTog(int index)
     {
-        int ints = TogBox.Length > index ? index : 0;
+        int togIndex = TogBox.Length > index ? index : 0;
         for (int i = 0; i < TogBox.Length; i++)
         {
             TogBox[i].isOn = false;
         }
-        TogBox[ints].isOn = true;
+        TogBox[togIndex].isOn = true;
     }
 
     public void SetSkin()

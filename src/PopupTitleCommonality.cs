@@ -10,7 +10,7 @@ public class PopupTitleCommonality : UIbase
 
     public Button BtnBack;
 
-    private Action ActAddA;
+    private Action onClose;
 
     // Use this for initialization
     void Awake()
@@ -19,9 +19,9 @@ public class PopupTitleCommonality : UIbase
         {
             // 关闭弹窗
             HideView();
-            if (ActAddA != null)
+            if (onClose != null)
             {
-                ActAddA();
+                onClose();
             }
 
         });
@@ -31,14 +31,14 @@ public class PopupTitleCommonality : UIbase
 
     /// <param name="title">标题</param>
     /// <param name="txt">描述</param>
-    /// <param name="adda">回调方法</param>
-    public void ShowView(string title,string txt,Action adda = null)
+    /// <param name="callBack">回调方法</param>
+    public void ShowView(string title,string txt,Action callBack = null)
     {
         ShowView();
         TextTitle.text = title;
         TextHelp.text = txt;
 
-        ActAddA = adda;
+        onClose = callBack;
 
     }
 

@@ -1037,13 +1037,13 @@ public class PracticeMode : MonoBehaviour {
                 before_time += nowScore.list_everyNoteTime[i];
             }
 
-            float wcbxbfb = (aSource.time - before_time - lastTime) / nowScore.list_everyNoteTime[knob];
+            float progress = (aSource.time - before_time - lastTime) / nowScore.list_everyNoteTime[knob];
 
-            float wcbcx = nowScore.config[now.page].posx[now.knob][1] - nowScore.config[now.page].posx[now.knob][0];
-            float wcbstar = nowScore.config[now.page].posx[now.knob][0];
+            float knobWidth = nowScore.config[now.page].posx[now.knob][1] - nowScore.config[now.page].posx[now.knob][0];
+            float knobStart = nowScore.config[now.page].posx[now.knob][0];
 
-            float wcbx = wcbxbfb * wcbcx + wcbstar;
-            SetAnchoredPos(Line, wcbx, nowScore.config[now.page].posy);
+            float lineX = progress * knobWidth + knobStart;
+            SetAnchoredPos(Line, lineX, nowScore.config[now.page].posy);
         }
         if (!aSource.isPlaying)
         {
@@ -1207,7 +1207,7 @@ public class PracticeMode : MonoBehaviour {
         }
     }
 
-    public void PracticeResultPut(int succsee,string str=null){
+    public void PracticeResultPut(int success,string str=null){
 
         if (isUseA2B) {
             maxComber = 0;
@@ -1243,7 +1243,7 @@ public class PracticeMode : MonoBehaviour {
         Debug.Log(score);
     }
 
-    public void PracticeResultPut(int succsee,int[] result, string str=null){
+    public void PracticeResultPut(int success,int[] result, string str=null){
 
        if (isUseA2B)
             {

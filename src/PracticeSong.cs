@@ -69,7 +69,7 @@ public class PracticeSong : MonoBehaviour
 
         infoPanel = transform.GetChild(1).GetComponent<MusicInfoPanel>();
 
-        infoPanel.onClickButton = adadad;
+        infoPanel.onClickButton = OpenSampleSong;
 
         practicePanel.OnEvent = NotifyPracticeMode;
 
@@ -99,7 +99,7 @@ public class PracticeSong : MonoBehaviour
 
         content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, item.rect.height);
     }
-    public void adadad(int[] a)
+    public void OpenSampleSong(int[] a)
     {
         System.Random rd = new System.Random();
         int t = nowIndex=rd.Next(0, 3);
@@ -109,7 +109,7 @@ public class PracticeSong : MonoBehaviour
         m1.progress = 0;
         m1.isMusic = true; ;
         m1.inMusicList = true;
-        LoadingScript.inst.ShowGoj();
+        LoadingScript.inst.Show();
         practicePanel.Initialized(m1, 1, 1);
 
 
@@ -786,7 +786,7 @@ public class PracticeSong : MonoBehaviour
 
     public void CallBackGetMusicConfig(Hashtable ht)
     {
-        LoadingScript.inst.ShowGoj();
+        LoadingScript.inst.Show();
         practicePanel.Initialized(musicList[nowIndex], selectMode, int.Parse(ht["difficulty"].ToString()));
         
         string musicUrl = ht["fileUrl"].ToString();

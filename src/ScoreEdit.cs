@@ -98,9 +98,9 @@ public class ScoreEdit : MonoBehaviour
     {
         using (WWW www = o as WWW)
         {
-            int tempy = (int)(1920f / www.texture.width * www.texture.height);
+            int height = (int)(1920f / www.texture.width * www.texture.height);
             imgScore.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 1920);
-            imgScore.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, tempy);
+            imgScore.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
             imgScore.texture = www.texture;
         }
     }

@@ -15,7 +15,7 @@ public class SeriesParent : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
     public WMG_Axis_Graph seriesResert;
 
     private Vector2 startPos;
-    private string[] values2;
+    private string[] labels;
 
     public void OnDrag(PointerEventData eventData)
     {
@@ -35,11 +35,11 @@ public class SeriesParent : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
     {
         Debug.Log(array.Length);
         values = new string[array.Length / 3];
-        values2 = new string[array.Length / 3];
+        labels = new string[array.Length / 3];
         for (int i = 0; i < array.Length / 3; i++)
         {
             values[i] = array[i, 2];
-            values2[i] = array[i, 0].Split(' ')[1];
+            labels[i] = array[i, 0].Split(' ')[1];
         }
         yield return null;
 
@@ -51,7 +51,7 @@ public class SeriesParent : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
             for (int i = 0; i < values.Length; i++)
             {
                 series.pointValues.Add(new Vector2(0, float.Parse(values[i])));
-                seriesResert.xAxis.axisLabels.Add(values2[i]);
+                seriesResert.xAxis.axisLabels.Add(labels[i]);
             }
         }
         else
@@ -59,7 +59,7 @@ public class SeriesParent : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
             for (int i = minValue; i < maxValue; i++)
             {
                 series.pointValues.Add(new Vector2(0, float.Parse(values[i])));
-                seriesResert.xAxis.axisLabels.Add(values2[i]);
+                seriesResert.xAxis.axisLabels.Add(labels[i]);
             }
         }
 
@@ -81,7 +81,7 @@ public class SeriesParent : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
             for (int i = minValue; i < maxValue; i++)
             {
                 series.pointValues.Add(new Vector2(0, float.Parse(values[i])));
-                seriesResert.xAxis.axisLabels.Add(values2[i]);
+                seriesResert.xAxis.axisLabels.Add(labels[i]);
             }
             seriesResert.Refresh();
         }
@@ -102,7 +102,7 @@ public class SeriesParent : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
             for (int i = minValue; i < maxValue; i++)
             {
                 series.pointValues.Add(new Vector2(0, float.Parse(values[i])));
-                seriesResert.xAxis.axisLabels.Add(values2[i]);
+                seriesResert.xAxis.axisLabels.Add(labels[i]);
             }
             seriesResert.Refresh();
         }

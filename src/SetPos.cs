@@ -256,15 +256,15 @@ public class SetPos : MonoBehaviour
         List<Dictionary<string, string>> tempList = new List<Dictionary<string, string>>();
         for (int i = 0; i < allLineX.Count; i++)
         {
-            Dictionary<string, string> fob_c = new Dictionary<string, string>();
-            fob_c.Add("posy", listlineY[i].anchoredPosition.y.ToString());
+            Dictionary<string, string> row = new Dictionary<string, string>();
+            row.Add("posy", listlineY[i].anchoredPosition.y.ToString());
             string temp = allLineX[i][0].anchoredPosition.x + "|" + allLineX[i][1].anchoredPosition.x;
             for (int j = 1; j < allLineX[i].Count - 1; j++)
             {
                 temp += "," + allLineX[i][j].anchoredPosition.x + "|" + allLineX[i][j + 1].anchoredPosition.x;
             }
-            fob_c.Add("posx", temp);
-            tempList.Add(fob_c);
+            row.Add("posx", temp);
+            tempList.Add(row);
         }
         nowMusic["config"] = tempList;
         Debug.Log(Json.Serialize(nowMusic));

@@ -332,8 +332,8 @@ public class UIManage : MonoBehaviour
             GlobalTool.DeleteFolder(Application.persistentDataPath + filePath);
         if (GlobalTool.FileIsExist(Application.persistentDataPath + pngPath))
             GlobalTool.DeleteFolder(Application.persistentDataPath + pngPath);
-        GlobalTool.FileDDe(Application.persistentDataPath + "/MusicList.json");
-        GlobalTool.FileDDe(Application.persistentDataPath + "/metronome.json");
+        GlobalTool.DeleteFile(Application.persistentDataPath + "/MusicList.json");
+        GlobalTool.DeleteFile(Application.persistentDataPath + "/metronome.json");
     }
 
 }

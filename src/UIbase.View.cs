@@ -18,7 +18,7 @@ public partial class UIbase
         EventSystem.SetActive(false);
         canvas.interactable = false;
         canvas.alpha = 0;
-        canvas.DOFade(1, 0.3f).OnComplete(ir);
+        canvas.DOFade(1, 0.3f).OnComplete(ShowComplete);
     }
 
     public void HideView2()
@@ -32,6 +32,6 @@ public partial class UIbase
         mask.SetActive(false);
         EventSystem.SetActive(false);
         canvas.interactable = false;
-        canvas.DOFade(0, 0.3f).OnComplete(iu);
+        canvas.DOFade(0, 0.3f).OnComplete(HideComplete);
     }
 }

@@ -75,7 +75,7 @@ public partial class UIbase : MonoBehaviour {
         showAction = temp;
     }
 
-    void ir()
+    void ShowComplete()
     {
         EventSystem.SetActive(true);
         canvas.interactable = true;
@@ -84,13 +84,13 @@ public partial class UIbase : MonoBehaviour {
             showAction();
         }
     }
-    void it()
+    void EnableInput()
     {
         EventSystem.SetActive(true);
         canvas.interactable = true;
     }
 
-    void iu()
+    void HideComplete()
     {
         if (hideAction != null)
         {

@@ -162,8 +162,8 @@ public class LibraryCodeTests
         Assert.Equal(new byte[] { 1, 2 }, File.ReadAllBytes(file));
         Assert.False(GlobalTool.WriteJsonFile(Path.Combine(folder, "none", "d.json"), "{}"));
         Assert.Single(Scene.Errors);
-        GlobalTool.FileDDe(file);
-        GlobalTool.FileDDe(file);
+        GlobalTool.DeleteFile(file);
+        GlobalTool.DeleteFile(file);
         Assert.False(File.Exists(file));
         GlobalTool.WriteJsonFile(file, "{}");
         GlobalTool.DeleteFolder(folder);

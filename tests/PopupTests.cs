@@ -48,7 +48,7 @@ public class PopupTests
         Assert.False(ui.hintPanel.gameObject.activeSelf);
         Assert.Equal(1, row.childCount);
 
-        LoadingScript.inst.ShowGoj();
+        LoadingScript.inst.Show();
         Assert.True(LoadingScript.inst.goj.activeSelf);
         LoadingScript.inst.Hide();
         Assert.False(LoadingScript.inst.goj.activeSelf);
