@@ -4,13 +4,13 @@ using System.Collections.Generic;
 
 public class HintPanel : UIbase
 {
-    private Text textHard;
+    private Text textTitle;
     private Text textContent;
     private GameObject btnPrefab;
     private List<GameObject> btns;
     public void Awake()
     {
-        textHard = transform.GetChild(0).GetComponent<Text>();
+        textTitle = transform.GetChild(0).GetComponent<Text>();
         textContent = transform.GetChild(1).GetComponent<Text>();
         btnPrefab = transform.GetChild(2).GetChild(0).gameObject;
         btns = new List<GameObject>();
@@ -29,7 +29,7 @@ public class HintPanel : UIbase
             btn.transform.GetChild(0).GetComponent<Text>().text = button[i];
             EventTriggerListener.Get(btn).onClick = callBack[i];
         }
-        textHard.text = title;
+        textTitle.text = title;
         textContent.text = content;
         ShowView();
     }

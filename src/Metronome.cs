@@ -89,8 +89,8 @@ public class Metronome : MonoBehaviour
         CellList = new List<MeterCell>();
         btnNotePlus.onClick.AddListener(() => { AddCellList();});
         btnNoteMinus.onClick.AddListener(DeleteCellList);
-        btnSpeedPlus.onClick.AddListener(AddSpeed);
-        btnSpeedMinus.onClick.AddListener(MinusSpeed);
+        btnSpeedPlus.onClick.AddListener(SlowDown);
+        btnSpeedMinus.onClick.AddListener(SpeedUp);
         btnMeterPlus.onClick.AddListener(AddMeter);
         btnMeterMins.onClick.AddListener(MinusMeter);
         btnPlay.onClick.AddListener(PlayMeter);
@@ -187,7 +187,7 @@ public class Metronome : MonoBehaviour
     /// <summary>
     /// 降低速度
     /// </summary>
-    void AddSpeed()
+    void SlowDown()
     {
         if (Speed > 10) { Speed--; }
         else { Speed = 10; }
@@ -197,7 +197,7 @@ public class Metronome : MonoBehaviour
     /// <summary>
     /// 增加速度
     /// </summary>
-    void MinusSpeed()
+    void SpeedUp()
     {
         if (speed < 500) { Speed++; }
         else { Speed = 500; }

@@ -109,17 +109,17 @@ public class MusicGameManage : MonoBehaviour
         }
     }
 
-    public void SelectMusic(MusicVO url, float speed,object noteObje, float delaytime)
+    public void SelectMusic(MusicVO music, float speed,object notes, float delaytime)
     {
         IsSure = false;
         notePanel.ClearAllNote();
         this.gameObject.SetActive(true);
-        ParseSequenc.Initialized(noteObje, url, delegate ()
+        ParseSequenc.Initialized(notes, music, delegate ()
         {
             ParseSequenc.Play();
         });
         textSpeed.text = speed.ToString("##");
-        this.music = url;
+        this.music = music;
         nowShowState = 1;
         SetChildActive(false);
         Debug.Log(delaytime);

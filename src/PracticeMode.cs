@@ -165,7 +165,7 @@ public class PracticeMode : MonoBehaviour {
 
     private float interval;
 
-    private bool bool_IsNowMusic;// 当前播放的歌曲是否是Json做的新版的谱子
+    private bool bool_IsNewMusic;// 当前播放的歌曲是否是Json做的新版的谱子
 
     public Text Name;
     public Transform stars;
@@ -611,8 +611,8 @@ public class PracticeMode : MonoBehaviour {
 
     public void LocalLoadMusic(string url){
         string path = "file:///"+url;
-        string[] arrVideoEffectName = url.Split('.');
-        if(!arrVideoEffectName[arrVideoEffectName.Length-1].Equals("wav"))//判断是否是wavu文件不是则转换格式
+        string[] urlParts = url.Split('.');
+        if(!urlParts[urlParts.Length-1].Equals("wav"))//判断是否是wavu文件不是则转换格式
         {
             using (WWW www = new WWW(path)) {
                 while (!www.isDone) { }
@@ -634,8 +634,8 @@ public class PracticeMode : MonoBehaviour {
     }
 
     public void LoadMusic(string url, int type = 2,bool IsDownLoad=false){
-        string[] arrVideoEffectName = url.Split('.');
-        if (!arrVideoEffectName [arrVideoEffectName.Length - 1].Equals ("wav"))  // 非wav格式
+        string[] urlParts = url.Split('.');
+        if (!urlParts [urlParts.Length - 1].Equals ("wav"))  // 非wav格式
         {
             if (!IsDownLoad)
                 UIManage.Single.WWWLoadFile (url, PCloadMusic, type);  // 非下载歌曲
@@ -682,11 +682,11 @@ public class PracticeMode : MonoBehaviour {
     // 下载歌曲(wav格式文件直接下载到本地)
     void DownLoadBgm(object o){
         using (WWW wwwMusic = o as WWW) {
-            string[] arrVideoEffectName = wwwMusic.url.Split('.');
+            string[] urlParts = wwwMusic.url.Split('.');
             string musicPath = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex;
             if (!GlobalTool.FileIsExist(musicPath, 1)) // 如果不存在该文件夹，创建该文件夹
                 GlobalTool.CreateFolder(musicPath);
-            musicPath = musicPath + "/" + StaticData.MusicID + '.' + arrVideoEffectName[arrVideoEffectName.Length - 1];
+            musicPath = musicPath + "/" + StaticData.MusicID + '.' + urlParts[urlParts.Length - 1];
             bool bIsOK = GlobalTool.WriteJsonFile(musicPath, wwwMusic.bytes);// 歌曲文件存储到本地
             Debug.Log("DowlLoadBgmIsOK:" + musicPath + "|" + bIsOK);
             LoadingScript.inst.Hide();
@@ -777,7 +777,7 @@ public class PracticeMode : MonoBehaviour {
             lastTime = nowScore.delaytime;
 
             if(data.ContainsKey("BeatConfig")){
-                bool_IsNowMusic=true;
+                bool_IsNewMusic=true;
                 List<System.Object> BeatConfig = data["BeatConfig"] as List<System.Object>;
                 nowScore.BeatConfig = fun_AnalysisBeatConfig(BeatConfig);
                 nowScore.list_Pai = new List<float>();
@@ -807,7 +807,7 @@ public class PracticeMode : MonoBehaviour {
                 lastTime = nowScore.list_delaytime[0];
             }
             else{
-                bool_IsNowMusic=false;
+                bool_IsNewMusic=false;
             }
         }
         UIManage.Single.MusicGame.SelectMusic(nowMusic,Speed, nowScore.notes,lastTime);
@@ -823,7 +823,7 @@ public class PracticeMode : MonoBehaviour {
     public void LocalLoadNowScore(string url = "Local"){
         using (WWW www = new WWW ("file:///"+url)) {
             while (!www.isDone) { }
-            string[] arrVideoEffectName = www.url.Split('.');
+            string[] urlParts = www.url.Split('.');
 
             float width = UIManage.Single.GetComponent<RectTransform>().rect.width;
             imageScale = width / 1920;
@@ -855,12 +855,12 @@ public class PracticeMode : MonoBehaviour {
             UIManage.Single.WWWLoadFile(url, (o) => {
                 using (WWW www = o as WWW)
                 {
-                    string[] arrVideoEffectName = www.url.Split('.');
+                    string[] urlParts = www.url.Split('.');
                     string imgPath = Application.persistentDataPath + "/" + StaticData.onelevelIndex + "/" + StaticData.twolevelIndex;
                     if (!GlobalTool.FileIsExist(imgPath, 1))// 如果不存在该文件夹，创建该文件夹
                         GlobalTool.CreateFolder(imgPath);
                     // 图片文件存储到本地
-                    imgPath = imgPath + "/" + StaticData.MusicID + '.' + arrVideoEffectName[arrVideoEffectName.Length - 1];
+                    imgPath = imgPath + "/" + StaticData.MusicID + '.' + urlParts[urlParts.Length - 1];
                     bool bIsOK = GlobalTool.WriteJsonFile(imgPath, www.bytes);
                     Debug.Log("LoadNowScoreIsOK:" + imgPath + "|" + bIsOK);
 
@@ -882,8 +882,8 @@ public class PracticeMode : MonoBehaviour {
         if (!isStart)
             return;
 
-        if (bool_IsNowMusic)
-            fun_NowMusicDataCount();
+        if (bool_IsNewMusic)
+            fun_NewMusicDataCount();
         else
             fun_OldMusicDataCount();
 
@@ -894,7 +894,7 @@ public class PracticeMode : MonoBehaviour {
     /// <summary>
     /// 开始计算谱面数据（新版）
     /// </summary>
-    void fun_NowMusicDataCount()
+    void fun_NewMusicDataCount()
     {
         //判断音乐是否结束
         if (!aSource.isPlaying) {
@@ -1163,7 +1163,7 @@ public class PracticeMode : MonoBehaviour {
     }
     // 跳转到A点
     public void GoToPointA(){
-        if(bool_IsNowMusic==true)
+        if(bool_IsNewMusic==true)
         {
             now.knob = dotA.knob;
             PlayFirst=true;
@@ -1225,7 +1225,7 @@ public class PracticeMode : MonoBehaviour {
 
         if(str == null){
             if(StaticData.typeDifficulty.Equals(0)){
-                if (bool_IsNowMusic)
+                if (bool_IsNewMusic)
                 {
                     str = StaticData.Maxcombo.ToString() + "|" + ((int)(Time.time - startTime)).ToString() + "|" + nowScore.list_Pai[0].ToString("0.##") + "|" + score;
                 }
@@ -1263,7 +1263,7 @@ public class PracticeMode : MonoBehaviour {
         {
             if (StaticData.typeDifficulty.Equals(0))
             {
-                if (bool_IsNowMusic)
+                if (bool_IsNewMusic)
                 {
                     str = StaticData.Maxcombo.ToString() + "|" + ((int)(Time.time - startTime)).ToString() + "|"
                                                       + nowScore.list_Pai[0].ToString("0.##") + "|" + StaticData.grade.ToString();

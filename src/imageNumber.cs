@@ -6,7 +6,7 @@ public class imageNumber : MonoBehaviour {
     public GameObject[] blackNumber;
     public GameObject colorParent;
     public GameObject blackParent;
-    public void setNumberAndNumber(int num, bool color)
+    public void SetNumberAndColor(int num, bool color)
     {
         SetColor(color);
         SetNumber(num);

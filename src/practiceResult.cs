@@ -292,12 +292,12 @@ public class PracticeResult : MonoBehaviour
             Destroy(number[i].gameObject);
         }
         number.Clear();
-        bool tempNumber = num > badScore * 100;
+        bool isPass = num > badScore * 100;
         if (num == 0)
         {
             imageNumber prefab0 = GlobalTool.LoadResource<imageNumber>();
             prefab0.gameObject.SetActive(true);
-            prefab0.setNumberAndNumber(0, tempNumber);//设置数字和是否合格
+            prefab0.SetNumberAndColor(0, isPass);//设置数字和是否合格
             number.Add(prefab0);
         }
         while (num > 0)
@@ -305,7 +305,7 @@ public class PracticeResult : MonoBehaviour
             int mod = num % 10;
             imageNumber prefab = GlobalTool.LoadResource<imageNumber>();
             prefab.gameObject.SetActive(true);
-            prefab.setNumberAndNumber(mod, tempNumber);//设置数字和是否合格
+            prefab.SetNumberAndColor(mod, isPass);//设置数字和是否合格
             num = num / 10;
             number.Add(prefab);
         }

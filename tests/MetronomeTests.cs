@@ -69,7 +69,7 @@ public class MetronomeTests
     {
         Metronome m = Open();
         m.Speed = 11;
-        Scene.Click("btnSpeedPlus"); // wired to AddSpeed, which lowers the tempo; the knob halves its angle
+        Scene.Click("btnSpeedPlus"); // wired to SlowDown; the knob halves its angle
         Scene.Click("btnSpeedPlus");
         Assert.Equal("10", Scene.Text("speedtext"));
         m.Speed = 499;

@@ -244,7 +244,7 @@ public class ServerAndPiecesTests
         combo.Number = 0;
         Assert.False(combo.gameObject.activeSelf);
         var digit = Placeholder<imageNumber>();
-        digit.setNumberAndNumber(3, false);
+        digit.SetNumberAndColor(3, false);
         digit.SetNumber(12);
         Assert.False(digit.colorParent.activeSelf);
         Assert.True(digit.blackParent.activeSelf);
