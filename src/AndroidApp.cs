@@ -49,11 +49,11 @@ public class AndroidApp : MonoBehaviour
 
     /// <summary>
     /// The first field of the kit equal to note, numbered as the chosen MIDI type numbers its pads:
-    /// E17 by MideiKey's field order, E10 by lane, E14 by its pad of that lane.
+    /// E17 by MidiKey's field order, E10 by lane, E14 by its pad of that lane.
     /// </summary>
     int PadOfNote(int note)
     {
-        MideiKey k = MidiInputNum.nowMidiConfig;
+        MidiKey k = MidiInputNum.nowMidiConfig;
         if (k == null)
             return -1;
         int[] notes =
@@ -69,7 +69,7 @@ public class AndroidApp : MonoBehaviour
         return MidiInputNum.type == EMidiType.E10 ? lane : PadOfLane[lane];
     }
 
-    // The lane of each MideiKey field (snare, hi-hat, toms, kick, crashes, ride), and the E14 pad of each lane.
+    // The lane of each MidiKey field (snare, hi-hat, toms, kick, crashes, ride), and the E14 pad of each lane.
     static readonly int[] LaneOfField = { 3, 3, 2, 1, 1, 4, 5, 6, 6, 7, 0, 0, 9, 9, 8, 8, 8 };
     static readonly int[] PadOfLane = { 2, 1, 0, 4, 6, 7, 8, 9, 12, 11 };
 }

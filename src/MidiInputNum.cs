@@ -8,15 +8,15 @@ using UnityEngine;
 
 public static class MidiInputNum
 {
-    public static MideiKey nowMidiConfig =null;
+    public static MidiKey nowMidiConfig =null;
     public static EMidiType type =0;
     /// <summary>
     /// type picks the brand and index picks the model, both as zero-based list positions, so the
     /// defaults give the first model of the first brand.
     /// </summary>
-    public static MideiKey GetKeyConfig(int type =0,int index=0)
+    public static MidiKey GetKeyConfig(int type =0,int index=0)
     {
-        MideiKey key = new MideiKey(type,index);
+        MidiKey key = new MidiKey(type,index);
         return key;
     }
 
@@ -29,7 +29,7 @@ public static class MidiInputNum
     }
 }
 
-public class MideiKey
+public class MidiKey
 {
     public string brandName;
     public string modelNum;
@@ -53,12 +53,12 @@ public class MideiKey
     /// <summary>
     /// Leaves both names null and every note field at zero.
     /// </summary>
-    public MideiKey() { }
+    public MidiKey() { }
     /// <summary>
     /// An index outside the brand or model list throws from ArrayList. A missing key makes ToString
     /// throw on null, and a non-numeric value makes int.Parse throw, so no object is returned.
     /// </summary>
-    public MideiKey(int type,int index =0)
+    public MidiKey(int type,int index =0)
     {
         ArrayList allBrands = StaticData.hashtable["brands"] as ArrayList;
         Hashtable brand = allBrands[type] as Hashtable;

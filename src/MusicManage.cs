@@ -6,7 +6,7 @@ using UnityEngine;
 public class MusicManage : MonoBehaviour
 {
     /// <summary>
-    /// One pad per MideiKey note field.
+    /// One pad per MidiKey note field.
     /// </summary>
     const int PadCount = 17;
 

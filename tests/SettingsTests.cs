@@ -1,4 +1,4 @@
-// Settings (J9): MIDI model and brand choices, the skin; MideiKey's bad data.
+// Settings (J9): MIDI model and brand choices, the skin; MidiKey's bad data.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -63,7 +63,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void MideiKey_MissingKeyOrBadNumberThrows()
+    public void MidiKey_MissingKeyOrBadNumberThrows()
     {
         Scene.Boot();
         var model = (Hashtable)((ArrayList)((Hashtable)((ArrayList)StaticData.hashtable["brands"])[0])["models"])[0];
