@@ -21,8 +21,7 @@ public class HintPanel : UIbase
         ClearButton();
         for (int i = 0; i < button.Length; ++i)
         {
-            GameObject btntrue = Object.Instantiate(btnPrefab) as GameObject;
-            GameObject btn = btntrue.gameObject;
+            GameObject btn = Object.Instantiate(btnPrefab);
             btn.SetActive(true);
             btn.transform.SetParent(btnPrefab.transform.parent, false);
             btns.Add(btn);

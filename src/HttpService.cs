@@ -89,11 +89,10 @@ public class HttpService : MonoBehaviour
 
     private IEnumerator Push()
     {
-        string url = pushUrl;
         string post = "{\"content\":\"视频下载成功\",\"aliases\":\"" + PlayerPrefs.GetString("pushId") + "\"}";
         WWWForm form = new WWWForm();
         form.AddField("data", post);
-        WWW www = new WWW(url, form);
+        WWW www = new WWW(pushUrl, form);
         yield return www;
         if (www.isDone)
         {

@@ -29,7 +29,7 @@ public class ItemTwoLevel : MonoBehaviour
     {
         m_Index = num;
         MusicName.text = name;
-        m_Data = ht == null ? null : ht;
+        m_Data = ht;
         m_Btn.onClick.AddListener(OnClickTwoBtn);
     }
 }

@@ -335,7 +335,6 @@ public class Metronome : MonoBehaviour
         {
             Debug.Log(www.text);
             DeleteAllMeter();
-            metronomeSet = new Dictionary<string, object>();
             this.metronomeSet = JsonMini.Json.Deserialize(www.text) as Dictionary<string, object>;
 
             Speed = int.Parse(metronomeSet["speed"] as string);

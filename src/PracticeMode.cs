@@ -625,7 +625,6 @@ public class PracticeMode : MonoBehaviour {
         using (WWW wwwMusic = new WWW(path)) {
             while (!wwwMusic.isDone) { }
             AudioClip musicClip = wwwMusic.audioClip;
-            AudioClip tempClip = wwwMusic.GetAudioClip (true, true);
             aSource.clip = musicClip;
             isloadFile = true;
             LoadCompenet();
@@ -700,9 +699,7 @@ public class PracticeMode : MonoBehaviour {
     //loadMusic
     public void LoadBgm(object o){
         using (WWW wwwMusic = o as WWW) {
-            int nb = wwwMusic.bytes.Length;
             AudioClip got = wwwMusic.audioClip;
-            AudioClip tempClip = wwwMusic.GetAudioClip (true, true);
             aSource.clip = got;
             isloadFile = true;
             LoadCompenet();
@@ -1215,7 +1212,7 @@ public class PracticeMode : MonoBehaviour {
         }
 
         Debug.Log("correct=" + StaticData.correct + "noteNum=" + StaticData.noteNum + "miss=" + StaticData.miss);
-        score = (int)((float)StaticData.correct / (float)StaticData.noteNum * 100);
+        score = (int)((float)StaticData.correct / StaticData.noteNum * 100);
         if (StaticData.miss + StaticData.correct < StaticData.noteNum)
             score = 0;
 
@@ -1253,7 +1250,7 @@ public class PracticeMode : MonoBehaviour {
 
         int noteAll = StaticData.noteNum;
 
-        score = (int)(100 * (((float)result[2] * 5 + (float)result[1] * 2) / ((float)noteAll * 5)));
+        score = (int)(100 * ((result[2] * 5f + result[1] * 2f) / (noteAll * 5f)));
         if (result[0] + result[1] + result[2] < StaticData.noteNum)
             score = 0;
         if (score < 0 || isUseA2B)

@@ -107,7 +107,7 @@ public class PracticeSong : MonoBehaviour
         m1.id = "0";
         m1.name = "0";
         m1.progress = 0;
-        m1.isMusic = true; ;
+        m1.isMusic = true;
         m1.inMusicList = true;
         LoadingScript.inst.Show();
         practicePanel.Initialized(m1, 1, 1);

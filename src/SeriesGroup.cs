@@ -51,7 +51,7 @@ public class SeriesGroup : MonoBehaviour
         {
             for (int j = 0; j < temp[i].Length; j++)
             {
-                seriesWMG[i].pointValues.Add(new Vector2(0,float.Parse((int.Parse(temp[i][j])/3600f).ToString())));
+                seriesWMG[i].pointValues.Add(new Vector2(0,int.Parse(temp[i][j])/3600f));
             }
         }
 

@@ -213,8 +213,7 @@ public class UIManage : MonoBehaviour
         }
         else if (type == 2)
         {
-            string semp = File.Substring(0, 4);
-            if (semp != "http")
+            if (File.Substring(0, 4) != "http")
             {
                 File = "http://" + File;
             }

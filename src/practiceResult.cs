@@ -221,7 +221,7 @@ public class PracticeResult : MonoBehaviour
             return 0;
         }
         int num = result[2] * perfect + result[1] * great;
-        return (num) / (noteNum * 5f);
+        return num / (noteNum * 5f);
     }
     /// <summary>
     /// 根据score分数，设置杯子
