@@ -139,7 +139,7 @@ public class MusicGameManage : MonoBehaviour
     {
         Debug.Log("MidiPlay");
         this.ParseSequenc.Play();
-        if (nowState == 0)
+        if (nowState == MusicState.play)
         {
             notePanel.Play();
 
@@ -162,7 +162,7 @@ public class MusicGameManage : MonoBehaviour
         this.ParseSequenc.Stop();
         MusicManage.bgm.time = 0;
         MusicManage.bgm.Pause();
-        if (nowState == 0)
+        if (nowState == MusicState.play)
         {
             result.ShowResult(music, Result,HpBar.value > 0);
         }
@@ -181,7 +181,7 @@ public class MusicGameManage : MonoBehaviour
             case 1:
                 break;
             case 2:
-                if (nowState == 0)
+                if (nowState == MusicState.play)
                     StopGame();
                 break;
             case 3:
@@ -192,13 +192,13 @@ public class MusicGameManage : MonoBehaviour
     public void OnClickBreak()
     {
         HpBar.value = 0f;
-        nowState = 0;
+        nowState = MusicState.play;
         StopGame();
     }
 
     public void OnHitNote(params int[] result)
     {
-        if (UIManage.Single.MusicGame.nowState != 0 && !UIManage.Single.PracticePanel.practicePanel.isStart)
+        if (UIManage.Single.MusicGame.nowState != MusicState.play && !UIManage.Single.PracticePanel.practicePanel.isStart)
             return;
         if (OnNoteHit != null)
         {
@@ -222,12 +222,12 @@ public class MusicGameManage : MonoBehaviour
                 StaticData.miss++;
                 combo.Number = 0;
                 Result[0]++;
-                if (nowState == 0)
+                if (nowState == MusicState.play)
                    HpBar.value -= 5;
                 break;
         }
         this.nowShowState = result[0];
-        if (nowState == 0)
+        if (nowState == MusicState.play)
         {
             Debug.Log("Index：" + result[0]);
         }

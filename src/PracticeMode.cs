@@ -1320,7 +1320,7 @@ public class PracticeMode : MonoBehaviour {
     }
 
     private void StartPlayMusicGame(){
-        UIManage.Single.MusicGame.nowState = 0;
+        UIManage.Single.MusicGame.nowState = MusicState.play;
         UIManage.Single.MusicGame.StartGame();
         UIManage.Single.MusicGame.ShowEvaluate(-1);
     }

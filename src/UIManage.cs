@@ -331,8 +331,8 @@ public class UIManage : MonoBehaviour
             GlobalTool.DeleteFolder(Application.persistentDataPath + filePath);
         if (GlobalTool.FileIsExist(Application.persistentDataPath + pngPath))
             GlobalTool.DeleteFolder(Application.persistentDataPath + pngPath);
-        GlobalTool.DeleteFile(Application.persistentDataPath + "/MusicList.json");
-        GlobalTool.DeleteFile(Application.persistentDataPath + "/metronome.json");
+        GlobalTool.DeleteFile(Application.persistentDataPath + PracticeSong.CONFIG_PATH);
+        GlobalTool.DeleteFile(Application.persistentDataPath + "/" + Metronome.JSONNAME);
     }
 
 }
