@@ -162,9 +162,6 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
             if(index == 2)
             {
                 index = 0;
-            }else if (index == 2)
-            {
-                index = 0;
             }else if (index == 1)
             {
                 index = 1;
@@ -195,15 +192,9 @@ public class NotePanel : MonoBehaviour, MidiFakeSequencer.Player.ITrackListener
             }else if (index == 12)
             {
                 index = 8;
-            }else if (index == 12)
-            {
-                index = 8;
             }else if (index == 13)
             {
                 index = 8;
-            }else if (index == 11)
-            {
-                index = 9;
             }else if (index == 11)
             {
                 index = 9;
