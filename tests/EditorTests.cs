@@ -37,7 +37,7 @@ public class EditorTests
         return c.Controls.Cast<WF.Control>().SelectMany(x => new[] { x }.Concat(All(x)));
     }
 
-    // Issue 6.4: Play makes Update move the slider and time label, Stop leaves them. The MIDI import logs its 3 note-ons.
+    // Play makes Update move the slider and time label, Stop leaves them. The MIDI import logs its 3 note-ons.
     // Play before any audio is imported leaves Update quiet.
     [Fact]
     public void ImportsThroughTheDialogThenPlaysStopsAndSeeks()

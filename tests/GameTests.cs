@@ -157,7 +157,7 @@ public class GameTests
         Assert.Equal(1, game.Result[0]);
     }
 
-    // Issue 6.1: a hit note logged for replay comes back on its own lane, not lane 0.
+    // A hit note logged for replay comes back on its own lane, not lane 0.
     [Fact]
     public void ReplayAfterALoopBringsHitNotesBackOnTheirLanes()
     {

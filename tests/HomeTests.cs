@@ -1,4 +1,4 @@
-// Boot (J1), Home's exit and help (J2), the counter screen (J11).
+// Boot, Home's exit and help, the counter screen.
 using System.Collections;
 using System.Linq;
 using UnityEngine;

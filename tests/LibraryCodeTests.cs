@@ -170,7 +170,7 @@ public class LibraryCodeTests
         Assert.False(GlobalTool.FileIsExist(folder));
     }
 
-    // Issue 6.3: a 62.5 s span logs its whole seconds, inside a nested timing.
+    // A 62.5 s span logs its whole seconds, inside a nested timing.
     [Fact]
     public void TimeSpanLoggerLogsNestedSpansInWholeSeconds()
     {

@@ -1,4 +1,4 @@
-// The metronome (J3) and the number keypad (J4): clamps, tick interval, accents, save and restore.
+// The metronome and the number keypad: clamps, tick interval, accents, save and restore.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

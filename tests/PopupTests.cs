@@ -1,4 +1,4 @@
-// Popups and overlays (J10), the back stack, and MIDI messages as far as AndroidApp (J8).
+// Popups and overlays, the back stack, and MIDI messages as far as AndroidApp.
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -23,7 +23,7 @@ public class PracticeTests
         }
     }
 
-    // Y (E14 pad 9) hits the kick at 1.5 s. Issue 6.2: the score divides by the song's 32 notes, not by zero;
+    // Y (E14 pad 9) hits the kick at 1.5 s. The score divides by the song's 32 notes, not by zero;
     // a score of 3 of 100 earns no star.
     [Fact]
     public void PlayCountsDownFollowsTheSongAndShowsTheResult()

@@ -1,4 +1,4 @@
-// Settings (J9): MIDI model and brand choices, the skin; MidiKey's bad data.
+// Settings: MIDI model and brand choices, the skin; MidiKey's bad data.
 using System;
 using System.Collections;
 using UnityEngine;
