@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 public class LineAndPoint : MonoBehaviour
 {
-    private float orginY;
+    private float originY;
     private float vy;
     public float spring = 0.1f;
     private bool isdown;

@@ -13,7 +13,7 @@ public class MusicVO
     [Obsolete("")]
     public string difficulty;
     [Obsolete("")]
-    public string muiscscore;
+    public string musicscore;
     public int progress = -1;
     public bool isReturn;
     public bool inMusicList;

@@ -627,7 +627,7 @@ public class PracticeMode : MonoBehaviour {
             AudioClip musicClip = wwwMusic.audioClip;
             aSource.clip = musicClip;
             isloadFile = true;
-            LoadCompenet();
+            LoadComplete();
             LoadingScript.inst.Hide();
         }
     }
@@ -687,7 +687,7 @@ public class PracticeMode : MonoBehaviour {
                 GlobalTool.CreateFolder(musicPath);
             musicPath = musicPath + "/" + StaticData.MusicID + '.' + urlParts[urlParts.Length - 1];
             bool bIsOK = GlobalTool.WriteJsonFile(musicPath, wwwMusic.bytes);// 歌曲文件存储到本地
-            Debug.Log("DowlLoadBgmIsOK:" + musicPath + "|" + bIsOK);
+            Debug.Log("DownLoadBgmIsOK:" + musicPath + "|" + bIsOK);
             LoadingScript.inst.Hide();
             UIManage.Single.basePracticePanel.ThreeLevelDirBox.transform.GetChild(UIManage.Single.basePracticePanel.DownLoaditem+1).GetComponent<ItemThreeLevel>().DownLoadBtn.enabled=false;
             UIManage.Single.basePracticePanel.ThreeLevelDirBox.transform.GetChild(UIManage.Single.basePracticePanel.DownLoaditem+1).GetComponent<ItemThreeLevel>().DownLoadBtn.GetComponent<Image>().color = new Color(0.25f,0.25f,0.25f,1);
@@ -702,7 +702,7 @@ public class PracticeMode : MonoBehaviour {
             AudioClip got = wwwMusic.audioClip;
             aSource.clip = got;
             isloadFile = true;
-            LoadCompenet();
+            LoadComplete();
             LoadingScript.inst.Hide();
         }
     }
@@ -809,7 +809,7 @@ public class PracticeMode : MonoBehaviour {
         }
         UIManage.Single.MusicGame.SelectMusic(nowMusic,Speed, nowScore.notes,lastTime);
         isloadConfig = true;
-        LoadCompenet();
+        LoadComplete();
     }
 
     public void SetAnchoredPos(RectTransform tran, float x, float y)
@@ -829,7 +829,7 @@ public class PracticeMode : MonoBehaviour {
             imgScore.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, imageHight);
             imgScore.texture = www.texture;
             isloadPng = true;
-            LoadCompenet();
+            LoadComplete();
         }
     }
 
@@ -845,7 +845,7 @@ public class PracticeMode : MonoBehaviour {
                 imgScore.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, imageHight);
                 imgScore.texture = www.texture;
                 isloadPng = true;
-                LoadCompenet();
+                LoadComplete();
             }
         }, type);
         else{// 下载歌曲，只下载谱面图片到本地
@@ -1335,7 +1335,7 @@ public class PracticeMode : MonoBehaviour {
         UIManage.Single.MusicGame.gameObject.SetActive(false);
     }
 
-    void LoadCompenet(){
+    void LoadComplete(){
         if(isloadFile && isloadPng && isloadConfig){
             OnEvent.Invoke(1);
             SetAnchoredPos(Line.GetComponent<RectTransform>(), nowScore.config[0].posx[0][0], nowScore.config[0].posy);
