@@ -20,6 +20,6 @@ public delegate void VoidDelegate();
 
 /* ObjectDelegate  use WWW,event callback or IEnumerator            */
 /* use delegate parameter */
-/* IntArraryDelegate use one or multiple request setp parameter*/
+/* IntArrayDelegate use one or multiple request step parameter*/
 /* StringDelegate   use scene name path or string request*/
 /* FloatDelegate    use delta time(change progress few)*/

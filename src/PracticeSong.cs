@@ -15,7 +15,7 @@ public class PracticeSong : MonoBehaviour
 
     List<MusicVO> musicList;
 
-    float hight;
+    float height;
 
     int nowIndex = 0;
 
